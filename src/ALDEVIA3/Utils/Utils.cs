@@ -1,0 +1,65 @@
+using Spectr3NotebookTape.Properties;
+using System.Collections;
+
+public class Utils
+{
+  public static double[] enumeratorToDoubleArray(IEnumerator enumData)
+  {
+    ArrayList alSignal = new ArrayList();
+    enumData.Reset();
+    while (enumData.MoveNext())
+    {
+      alSignal.Add(enumData.Current);
+    }
+    double[] ardSignal = alSignal.ToArray(typeof(double)) as double[];
+    return ardSignal;
+  }
+
+  /**
+  * ardSignal – обрабатываемый сигнал.
+  * bExpKoef – признак умножения сигнала на экспоненциальный коэффициент.
+  * bFiltrLowpass – признак применения цифрового фильтра нижних частот.
+  * bFiltrHipass – признак применения цифрового фильтра верхних частот.
+  * bIntegrator – признак применения интегратора слаботочных сигналов.
+  */
+  public static double[] calculateAmplifierSignal(double[] ardSignal, bool bExpKoef, bool bFiltrLowpass, bool bFiltrHipass, bool bIntegrator, double dSampleRate, int iVelocity, int iTrackBar, int iTdEnd)
+  {
+    MathemAnalyzer analizer = null;
+    
+    analizer = new MathemAnalyzer(ardSignal, dSampleRate, iVelocity);
+
+    double dExtcs = 0;
+
+    if (bExpKoef)
+      dExtcs = (double)iTrackBar * 0.001;
+
+    analizer.multiplyExpMa(MathUtils.lengthToCount(0, iVelocity, dSampleRate), MathUtils.lengthToCount(iTdEnd, iVelocity, dSampleRate), dExtcs);
+
+    if (bFiltrLowpass)
+      analizer.applyLowpassFilter(true);
+
+    if (bFiltrHipass)
+      analizer.applyHipassFilter(true);
+
+    IEnumerator enumData;
+
+    if (bIntegrator)
+    {
+      analizer.integrate();
+      enumData = analizer.enumerateCalculated();
+    }
+    else
+    {
+      enumData = analizer.enumerateFiltered();
+    }
+    ArrayList alCalculated = new ArrayList();
+    enumData.Reset();
+    while (enumData.MoveNext())
+    {
+      alCalculated.Add(enumData.Current);
+    }
+
+    double[] ardCalculated = alCalculated.ToArray(typeof(double)) as double[];
+    return ardCalculated;
+  }
+}

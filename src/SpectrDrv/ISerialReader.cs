@@ -1,0 +1,11 @@
+using LibUsbDotNet;
+using LibUsbDotNet.Main;
+
+public interface ISeralReader
+{
+    int read(byte[] buffer, int timeout, out int transferLength);
+
+    int read(byte[] buffer, int offset, int count, int timeout, out int transferLength);
+
+    void close();
+}
