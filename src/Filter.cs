@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Spectr3NotebookTape;
 
 public class Filter
 {

@@ -7,6 +7,7 @@ using System.Drawing.Printing;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using ZedGraph;
+using Spectr3NotebookTape.GraphPainters;
 namespace Spectr3NotebookTape
 {
 	public partial class MainForm : Form, IObservable
@@ -31,16 +32,14 @@ namespace Spectr3NotebookTape
 		private int m_iStartIdx;
 		private MathemAnalyzer m_mathAnalyzer;
 		private bool m_bAverageMode;
-		private double m_dDeltaT;
-		private double m_dFreq;
-		private MathemAnalyzer[] m_arThreeMathAnalyzer;
-		private PointPairList m_plSignal;
-		private PointPairList m_plSignal2;
-		private PointPairList m_plSignal3;
-		private PointPairList[] m_arplThreeSignals;
-		private ZedGraphControl[] m_arZedSignals;
-		private TextBox[] m_artbObjectNames;
-		private NumericUpDown[] m_arnumPileNums;
+		private string signalPointValueHandler(ZedGraphControl sender, GraphPane pane, CurveItem curve, int iPt)
+		{
+			return AbstractPainter.formPointValueText("Длина, м: ", curve, iPt);
+		}
+		private string spectrPointValueHandler(ZedGraphControl sender, GraphPane pane, CurveItem curve, int iPt)
+		{
+			return AbstractPainter.formPointValueText("Частота, Гц: ", curve, iPt);
+		}
 		private void m_numPileNum_ValueChanged(object sender, EventArgs e)
 		{
 			int num = (int)((NumericUpDown)sender).Tag;
@@ -76,7 +75,11 @@ namespace Spectr3NotebookTape
 		{
 			if (this.m_rbtFlank.Checked)
 			{
-				this.notifyObservers(17);
+				this.notifyObservers(new ModeWorkArg(17, null));
+				if (this.m_rbtHand.Checked && !this.m_rbtSpectr.Checked)
+				{
+					this.repaintFlankAmplifierSignal();
+				}
 			}
 		}
 		private void repaintFlankAmplifierSignal()
@@ -85,7 +88,7 @@ namespace Spectr3NotebookTape
 			{
 				double[] array = this.calculateAmplifierSignal(this.m_ardSignal);
 				GraphPane graphPane = this.m_zedSignal1.GraphPane;
-				MainForm.setGraphFontSize(graphPane, 10);
+				this.setGraphFontSize(graphPane, 10);
 				graphPane.GraphObjList.Clear();
 				
 				graphPane.YAxis.Scale.MinAuto = true;
@@ -326,8 +329,8 @@ namespace Spectr3NotebookTape
 						int stopFinalIdx = this.m_arThreeMathAnalyzer[num4 - 1].getStopFinalIdx();
 						PointPairList pointPairList2 = new PointPairList();
 						PointPairList pointPairList3 = new PointPairList();
-						MainForm.fillVertLine(array5, pointPairList2, num2, num2);
-						MainForm.fillVertLine(array5, pointPairList3, stopFinalIdx, num2);
+						this.fillVertLine(array5, pointPairList2, num2, num2);
+						this.fillVertLine(array5, pointPairList3, stopFinalIdx, num2);
 						PointPairList pointPairList = this.m_arplThreeSignals[num4 - 1];
 						pointPairList.Clear();
 						num = (int)((double)stopFinalIdx * 1.5);
@@ -349,7 +352,7 @@ namespace Spectr3NotebookTape
 						graphPane.YAxis.Scale.MinAuto = true;
 						graphPane.YAxis.Scale.MaxAuto = true;
 						graphPane.Border = new Border(false, Color.White, 1f);
-						MainForm.setGraphFontSize(graphPane, 10);
+						this.setGraphFontSize(graphPane, 10);
 						graphPane.XAxis.Scale.Min = 0.0 - (double)this.m_iVelocity * this.m_dDeltaT * (double)num2 / 2.0;
 						graphPane.XAxis.Scale.Max = (num5 * 1.5);
 						graphPane.YAxisList.Clear();
@@ -414,9 +417,9 @@ namespace Spectr3NotebookTape
 				IEnumerator enumerator = mathemAnalyzer.enumerateFinalSignal();
 				double[] ardSignal2 = Utils.enumeratorToDoubleArray(enumerator);
 				PointPairList pointPairList5 = new PointPairList();
-				MainForm.fillVertLine(ardSignal2, pointPairList5, num2, num2);
+				this.fillVertLine(ardSignal2, pointPairList5, num2, num2);
 				PointPairList pointPairList6 = new PointPairList();
-				MainForm.fillVertLine(ardSignal2, pointPairList6, stopFinalIdx2, num2);
+				this.fillVertLine(ardSignal2, pointPairList6, stopFinalIdx2, num2);
 				PointPairList pointPairList7 = new PointPairList();
 				num = (int)((double)stopFinalIdx2 * 1.5);
 				if (num > ardSignal2.Length)

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using ZedGraph;
 using System.Drawing;
-using AirplaneA;
 
 namespace Spectr3NotebookTape.GraphPainters.PainterImpl
 {
@@ -153,6 +152,11 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
             }
         }
 
+        protected override String pointValueHandler(ZedGraphControl control, GraphPane pane, CurveItem curve, int iPt)
+        {
+            return formPointValueText("Длина, м: ", curve, iPt);
+        }
+
         protected override void contextMenuBuilder(ZedGraphControl control, 
             System.Windows.Forms.ContextMenuStrip menuStrip, Point mousePt, 
             ZedGraphControl.ContextMenuObjectState objState)
@@ -276,7 +280,7 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
             gpReport.Border = new Border(false, Color.White, 1);
 
             double[] spectr = calculateAmplifierSpectr(Utils.enumeratorToDoubleArray(m_dataHelper.getChannel1Data()),
-                m_dataHelper.isExpKoef(), m_dataHelper.isFiltrLowpass(), m_dataHelper.isFiltrLowpass());
+                m_dataHelper.isExpKoef(), m_dataHelper.isFiltrLowpass(), m_dataHelper.isFiltrHipass());
 
             double[] resampledX = new double[spectr.Length];
             double[] resampledY = new double[spectr.Length];

@@ -6,11 +6,8 @@ using System.IO;
 using System.Windows.Forms;
 using ZedGraph;
 using System.Collections.Generic;
-using Spectr3NotebookTape.SerialDriver;
-using Spectr3NotebookTape.Utils;
 using System.Runtime.InteropServices;
 using System.ComponentModel;
-using Spectr2_Spectr3.Report;
 
 namespace Spectr3NotebookTape
 {
@@ -286,6 +283,7 @@ namespace Spectr3NotebookTape
             for (int i = 0; i < m_arlbHitNums.Length; i++)
             {
                 m_arlbHitNums[i].Text = iHitNum.ToString();
+                m_arlbHitNums[i].Tag = iHitNum;
             }
         }
 
@@ -1042,7 +1040,7 @@ namespace Spectr3NotebookTape
         private void m_rbtNoUse_CheckedChanged(object sender, EventArgs e)
         {
             if (m_rbtNoUse.Checked)
-                notifyObservers(14);
+                notifyObservers(new ModeWorkArg(14, null));
         }
 
         private void m_rbtSpectr_CheckedChanged(object sender, EventArgs e)

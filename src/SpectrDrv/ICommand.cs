@@ -1,4 +1,3 @@
-using Spectr3;
 
 public enum E_Command
 {

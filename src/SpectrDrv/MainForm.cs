@@ -5,7 +5,6 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using LibUsbDotNet.Main;
-using Spectr3;
 using ZedGraph;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
@@ -16,8 +15,8 @@ namespace Spectr3NotebookTape
 {
     public partial class MainForm : Form, IObservable
     {
-        private static string INNER_FILTR_LOWPASS_NAME = "inner_filter_lowpass.fcf";
-        private static string INNER_FILTR_HIPASS_NAME = "inner_filter_hipass.fcf";
+        private static string INNER_FILTR_LOWPASS_NAME = Path.Combine(Application.StartupPath, "inner_filter_lowpass.fcf");
+        private static string INNER_FILTR_HIPASS_NAME = Path.Combine(Application.StartupPath, "inner_filter_hipass.fcf");
         private static string SIGNAL_FILE_NAME_PREFIX = "Signal_";
         private static string REPORT_FILE_NAME_PREFIX = "Report_";
         private delegate void voidMethod();
@@ -82,7 +81,7 @@ namespace Spectr3NotebookTape
             cb.LineTo(fX, pageSize.Height - 30 - fPart * fRect - fPartSignal * fRect - fPartSpectr * fRect - fPartInfoSpeedAndFiltr * fRect);
             cb.Stroke();
 
-            BaseFont bf = BaseFont.CreateFont(Application.StartupPath + "\\arial.ttf", BaseFont.IDENTITY_H, true);
+            BaseFont bf = BaseFont.CreateFont(Application.StartupPath + Path.DirectorySeparatorChar + "arial.ttf", BaseFont.IDENTITY_H, true);
             iTextSharp.text.Font fFont = new iTextSharp.text.Font(bf);
             fFont.Size = 10;
             
@@ -205,8 +204,8 @@ namespace Spectr3NotebookTape
 
         private string formCurrentReportName()
         {
-            return m_strReportsAppPath + m_tbObjectName1.Text.Trim() + "\\" +
-                m_numPileNum1.Text.Trim() + "\\" + m_lbHitNum1.Text + "_" + REPORT_FILE_NAME_PREFIX +
+            return m_strReportsAppPath + m_tbObjectName1.Text.Trim() + Path.DirectorySeparatorChar +
+                m_numPileNum1.Text.Trim() + Path.DirectorySeparatorChar + m_lbHitNum1.Text + "_" + REPORT_FILE_NAME_PREFIX +
                 StringUtils.formatTDtoString(signalFileNameToDT(m_strFileName)) + FILE_EXT_PDF;
         }
 

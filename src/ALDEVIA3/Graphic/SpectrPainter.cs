@@ -34,7 +34,7 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
 
         if (arData != null)
         {
-          double[] arSpectr = calculateAmplifierSpectr(arData, dataHelper.isExpKoef(), dataHelper.isFiltrLowpass(), dataHelper.isFiltrLowpass());
+          double[] arSpectr = calculateAmplifierSpectr(arData, dataHelper.isExpKoef(), dataHelper.isFiltrLowpass(), dataHelper.isFiltrHipass());
 
           double[] ardIndex = new double[arSpectr.Length];
           double[] ardSpectr = new double[arSpectr.Length];
@@ -103,6 +103,11 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
         gph.setGraphPane(pane);
         gph.repaint();
       }
+    }
+
+    protected override String pointValueHandler(ZedGraphControl control, GraphPane pane, CurveItem curve, int iPt)
+    {
+      return formPointValueText("Частота, Гц: ", curve, iPt);
     }
 
     protected override void contextMenuBuilder(ZedGraphControl control, ContextMenuStrip menuStrip, Point mousePt, ZedGraphControl.ContextMenuObjectState objState)
@@ -208,7 +213,7 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
       
       pane.Border = new Border(false, System.Drawing.Color.White, 1);
       
-      double[] arSpectr = calculateAmplifierSpectr(Utils.enumeratorToDoubleArray(m_dataHelper.getChannel1Data()), m_dataHelper.isExpKoef(), m_dataHelper.isFiltrLowpass(), m_dataHelper.isFiltrLowpass());
+      double[] arSpectr = calculateAmplifierSpectr(Utils.enumeratorToDoubleArray(m_dataHelper.getChannel1Data()), m_dataHelper.isExpKoef(), m_dataHelper.isFiltrLowpass(), m_dataHelper.isFiltrHipass());
       double[] ardIndex = new double[arSpectr.Length];
       double[] ardSpectr = new double[arSpectr.Length];
       int iCenter = MathUtils.freqToCount(GRAPH_FINAL_SPECTR_FREQ_MAX, SIGNAL_LENGTH, m_dSampleRate) + 1;

@@ -126,7 +126,26 @@ namespace Spectr3NotebookTape
           modeExpKoefEvent(false);
           
           break;
+        case ModeWorkArg.MODE_MA_CHANGED:
+          solve();
+
+          break;
+        case ModeWorkArg.MODE_NO_SENSOR_EVENT:
+          modeSensorEvent(false, false);
+
+          break;
+        case ModeWorkArg.MODE_SENSOR_EVENT:
+          modeSensorEvent(true, false);
+
+          break;
+        case ModeWorkArg.MODE_HUMMER_EVENT:
+          modeSensorEvent(false, true);
+
+          break;
         case ModeWorkArg.MODE_FLANK_EVENT:
+          m_bSensor = false;
+          m_bHummer = false;
+          m_bFlank = true;
           modeHandEvent();
           
           break;
@@ -184,6 +203,15 @@ namespace Spectr3NotebookTape
       }
     }
     
+    private void modeSensorEvent(bool bSensor, bool bHummer)
+    {
+      m_bSensor = bSensor;
+      m_bHummer = bHummer;
+      m_bFlank = false;
+
+      solve();
+    }
+
     private void modeAllGraphEvent(bool bChecked)
     {
       m_bAllGraph = bChecked;

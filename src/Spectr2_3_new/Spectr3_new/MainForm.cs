@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using System.Xml;
 
 using Spectr3NotebookTape.GraphPainters;
+using Spectr3NotebookTape.LanmeMex;
 
 using ZedGraph;
 
@@ -55,8 +56,8 @@ namespace Spectr3NotebookTape
     private PointPairList[] m_arplThreeSignals = new PointPairList[3];
     
     // Пути для хранения данных и рисунков
-    private string m_strDataAppPath = Application.StartupPath + "\\Data\\";
-    private string m_strReportsAppPath = Application.StartupPath + "\\Reports\\";
+    private string m_strDataAppPath = Application.StartupPath + Path.DirectorySeparatorChar + "Data" + Path.DirectorySeparatorChar;
+    private string m_strReportsAppPath = Application.StartupPath + Path.DirectorySeparatorChar + "Reports" + Path.DirectorySeparatorChar;
 
     private object m_lockObj = new object();
 
@@ -79,6 +80,52 @@ namespace Spectr3NotebookTape
     private byte[] m_arDirtyData = new byte[16000];
 
     private List<IObserver> m_vObservers = new List<IObserver>();
+
+    // Число отсчетов сигнала
+    private const int SIGNAL_LENGTH = 2048;
+    // Число байт одного канала от прибора (3 байта на отсчет) и число отсчетов
+    // файла с тремя сигналами усреднения
+    private const int DATA_LENGTH = 3 * SIGNAL_LENGTH;
+    // Частота и шаг дискретизации для файлов *.txt
+    private const double FREQ = 46875.0;
+    private const double DELTA_T = 1.0 / FREQ;
+
+    private const string FILE_EXT_WAV = ".wav";
+    private const string FILE_EXT_TXT = ".txt";
+    private const string FILE_EXT_PDF = ".pdf";
+
+    // Длина пути файла в строке состояния
+    private const int MAX_PATH_LENGTH = 80;
+
+    private const double MINIMUM_THRESHOLD = 0.01;
+
+    // Элементы XML-метаданных файла *.wav
+    private const string ROOT_ELEMENT_NAME = "Metadata";
+    private const string OBJECT_NAME_ELEMENT = "ObjectName";
+    private const string PILE_NUM_ELEMENT = "PileNum";
+    private const string HIT_NUM_ELEMENT = "HitNum";
+
+    // Поля отчета, в точках
+    private const float LEFT_MARGIN = 50;
+    private const float RIGHT_MARGIN = 30;
+
+    private USBSerialHandler m_usbHandler;
+    private XmlSettingsStorer m_xmlSettingsStorer;
+    private bool m_bDebug;
+    private bool m_bFileOpened;
+    private AverageInfoForm m_fmAverageInfo;
+
+    // Открытый файл и его сигнал
+    private string m_strFileName;
+    private int m_iSignalSize;
+    private int m_iNumOfChannels;
+    private int m_iStopIdx;
+
+    // Запомненный масштаб графика
+    private double m_dXAxisScaleMin;
+    private double m_dXAxisScaleMax;
+    private double m_dYAxisScaleMin;
+    private double m_dYAxisScaleMax;
     #region Конструктор
 
     public MainForm()
@@ -726,6 +773,10 @@ namespace Spectr3NotebookTape
         m_iStopIdx = 2047;
         setParamsEnabled(true);
         notifyObservers(new ModeWorkArg(ModeWorkEvent.START_HAND_MODE, null));
+        if (m_rbtFlank.Checked && !m_rbtSpectr.Checked)
+        {
+          repaintFlankAmplifierSignal();
+        }
       }
 
       m_bFileOpened = true;
@@ -776,11 +827,11 @@ namespace Spectr3NotebookTape
           storeGraphScale();
         }
 
-        notifyObservers(ModeWorkEvent.START_HAND_MODE);
+        notifyObservers(new ModeWorkArg(ModeWorkEvent.START_HAND_MODE, null));
         return;
       }
       // Перерисовка графиков авто
-      notifyObservers(ModeWorkEvent.START_AUTO_MODE);
+      notifyObservers(new ModeWorkArg(ModeWorkEvent.START_AUTO_MODE, null));
     }
 
     private bool saveWavFile(string strFileName, out String strError)

@@ -66,7 +66,7 @@ namespace Spectr3NotebookTape
         public static string getDirPath(string strFileName)
         {
             string dirPath = strFileName;
-            int index = strFileName.LastIndexOfAny(new char[] { '\\' });
+            int index = strFileName.LastIndexOfAny(new char[] { System.IO.Path.DirectorySeparatorChar });
 
             if (index != -1)
             {

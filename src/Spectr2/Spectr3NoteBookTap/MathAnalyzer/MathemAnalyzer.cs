@@ -1,12 +1,7 @@
 using System;
 using System.Collections;
 using System.Windows.Forms;
-using Spectr3NotebookTape.FormCs;
-using Spectr3NotebookTape.Parameters;
 using System.IO;
-using Spectr3NotebookTape.Parameters.Filters;
-using Spectr3NotebookTape.Utils;
-using Spectr3NotebookTape.FormCs.BackUpdater;
 
 public class MathemAnalyzer
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Spectr3PC.GraphPainters.M95Analize;
 using ZedGraph;
 using System.Collections;
 using System.Drawing;
@@ -202,6 +201,11 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
                     pointList.Add(m_iVelocity * (1d / m_dSampleRate) * (iIdx - iOffset) / 2d, rdPt);
                 }
             }
+        }
+
+        protected override String pointValueHandler(ZedGraphControl control, GraphPane pane, CurveItem curve, int iPt)
+        {
+            return formPointValueText("Длина, м: ", curve, iPt);
         }
 
         protected override void contextMenuBuilder(ZedGraphControl control, ContextMenuStrip menuStrip, Point mousePt, ZedGraphControl.ContextMenuObjectState objState)

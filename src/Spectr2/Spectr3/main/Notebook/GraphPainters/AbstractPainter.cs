@@ -45,6 +45,15 @@ namespace Spectr3NotebookTape.GraphPainters
             gph.removeContextMenuBuilder(new ZedGraphControl.ContextMenuBuilderEventHandler(contextMenuBuilder));
         }
 
+        /// <summary>
+        /// Текст подсказки для точки графика: значение по оси X и амплитуда
+        /// </summary>
+        public static String formPointValueText(String strXName, CurveItem curve, int iPt)
+        {
+            PointPair point = curve.Points[iPt];
+            return strXName + point.X.ToString("f02") + "\nАмплитуда: " + point.Y.ToString("f03");
+        }
+
         protected void repaintItem_Click(object sender, EventArgs e)
         {
             repaint(m_dataHelper, m_graphPanesHandler);
