@@ -89,9 +89,9 @@ namespace Spectr3NotebookTape.GraphPainters
 
                 //ищем максимум между минимумом 
                 int iEnd = 0;
+                int j;
                 do
                 {
-                    int j;
                     for (j = i; j < ardSignal.Length; j++)
                     {
                         dValue = ardSignal[j];
