@@ -223,6 +223,7 @@ namespace Spectr3NotebookTape
                     saveWavFile(wavFile, m_ardAverageSignal1, m_ardAverageSignal2, m_ardAverageSignal3,
                             SIGNAL_LENGTH, 1, m_dFreq, out strSavedFileName);
                     m_bAverageMode = true;
+                    notifyObservers(new ModeWorkArg(ModeWorkEvent.OPEN_AVERAGE_FILE, null));
                     updateStatusLabel(wavFile);
                     updateHitNum();
                     
