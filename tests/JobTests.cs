@@ -243,5 +243,269 @@ namespace Spectr3NotebookTape.Tests
                 Assert.Equal("Application Error", strCaption);
             }
         }
+        /// <summary>
+        /// Кладет удар в стенд-ин прибора и принимает его так, как это делает цикл
+        /// опроса m_bgCommandService_DoWork: статус, данные, fireReceiveData.
+        /// </summary>
+        private static void receiveHit(TestForm t, string strHits, double[] ardChannel1, bool bTwoChannel)
+        {
+            File.WriteAllLines(Path.Combine(strHits, Guid.NewGuid().ToString("N") + ".txt"),
+                ardChannel1.Select(v => v.ToString("F0", CultureInfo.InvariantCulture) + " 100"));
+            object usbHandler = t.Get<object>("m_usbHandler");
+            Assert.Equal(E_Status.ES_DATA_READY, TestForm.Call(usbHandler, "runCommand", E_Command.EC_READ_STATUS, null));
+            Assert.Equal(E_Status.ES_DATA_READED, TestForm.Call(usbHandler, "runCommand", E_Command.EC_READ_DATA, t.Get<byte[]>("m_arDirtyData")));
+            Assert.Equal(E_Status.ES_NO_DATA, TestForm.Call(usbHandler, "runCommand", E_Command.EC_READ_STATUS, null));
+            t.Call("fireReceiveData", bTwoChannel);
+        }
+
+        private static void withDevice(TestForm t, Action<string> action)
+        {
+            string strHits = Path.Combine(t.Dir, "hits");
+            Directory.CreateDirectory(strHits);
+            Environment.SetEnvironmentVariable("SPECTR3_DEVICE_HITS", strHits);
+            object usbHandler = t.Get<object>("m_usbHandler");
+            try
+            {
+                TestForm.Call(usbHandler, "open");
+                action(strHits);
+            }
+            finally
+            {
+                TestForm.Call(usbHandler, "close");
+                Environment.SetEnvironmentVariable("SPECTR3_DEVICE_HITS", null);
+            }
+        }
+
+        [Fact]
+        public void DeviceHitIsSavedShownAndCounted()
+        {
+            using (TestForm t = new TestForm())
+            {
+                Assert.Equal(Path.Combine(Application.StartupPath, "Data") + Path.DirectorySeparatorChar, t.StartupDataPath);
+                t.Get<TextBox>("m_tbObjectName1").Text = "Мост";
+                t.Get<NumericUpDown>("m_numPileNum1").Value = 2;
+                t.Get<RadioButton>("m_rbtHummer").Checked = true;
+                double[] ardHit = TestForm.Pile(10, 3000).Select(v => Math.Round(v)).ToArray();
+                withDevice(t, strHits =>
+                {
+                    receiveHit(t, strHits, ardHit, true);
+                    receiveHit(t, strHits, ardHit, true);
+                });
+                string[] files = Directory.GetFiles(Path.Combine(t.Dir, "Data", "Мост", "2")).Select(Path.GetFileName).OrderBy(f => f).ToArray();
+                Assert.Equal(2, files.Length);
+                Assert.StartsWith("1_Signal_", files[0]);
+                Assert.StartsWith("2_Signal_", files[1]);
+                Assert.All(t.Get<Label[]>("m_arlbHitNums"), lb => Assert.Equal("3", lb.Text));
+                Assert.Equal(ardHit, t.Get<double[]>("m_ardSignal"));
+                Assert.Equal(ardHit, ys(t.Pane.CurveList[0]));
+                Assert.All(ys(t.Pane.CurveList[1]), v => Assert.Equal(100, v));
+                Assert.EndsWith(files[1], t.Get<ToolStripStatusLabel>("m_slbOpenFile").Text);
+            }
+        }
+
+        [Fact]
+        public void ConnectWithoutDeviceShowsErrorBox()
+        {
+            using (TestForm t = new TestForm())
+            {
+                string strCaption = TestForm.AnswerModal(() => t.Call("m_miConnect_Click", null, EventArgs.Empty), DialogResult.OK);
+                Assert.Equal("Ошибка", strCaption);
+                Assert.False(t.Get<System.ComponentModel.BackgroundWorker>("m_bgCommandService").IsBusy);
+            }
+        }
+
+        [Fact]
+        public void ThreeDeviceHitsAreAveragedAndSaved()
+        {
+            using (TestForm t = new TestForm())
+            {
+                t.Get<TextBox>("m_tbObjectName1").Text = "Мост";
+                t.Get<CheckBox>("m_chbAverage").Checked = true;
+                t.Get<CheckBox>("m_chbAllGraph").Checked = true;
+                double[][] hits = new double[][] { TestForm.Pile(10, 3000), TestForm.Pile(10, 2400), TestForm.Pile(10, 2700) }
+                    .Select(a => a.Select(v => Math.Round(v)).ToArray()).ToArray();
+                withDevice(t, strHits =>
+                {
+                    // Окно закрыто после первого удара: серия прервана, главное окно доступно
+                    receiveHit(t, strHits, hits[0], false);
+                    Assert.False(t.Form.Enabled);
+                    AverageInfoForm first = t.Get<AverageInfoForm>("m_fmAverageInfo");
+                    first.Close();
+                    Assert.True(t.Form.Enabled);
+
+                    foreach (double[] ardHit in hits)
+                    {
+                        Assert.Equal(0, Directory.Exists(Path.Combine(t.Dir, "Data")) ? Directory.GetFiles(Path.Combine(t.Dir, "Data"), "*", SearchOption.AllDirectories).Length : 0);
+                        receiveHit(t, strHits, ardHit, false);
+                    }
+                    Assert.NotSame(first, t.Get<AverageInfoForm>("m_fmAverageInfo"));
+                });
+                Assert.True(t.Form.Enabled);
+                Assert.False(t.Get<AverageInfoForm>("m_fmAverageInfo").Visible);
+                string strWav = Directory.GetFiles(Path.Combine(t.Dir, "Data", "Мост", "1")).Single();
+                Assert.Equal(strWav, t.Get<string>("m_strFileName"));
+                Assert.Equal("2", t.Get<Label>("m_lbHitNum2").Text);
+
+                // Файл усреднения открывается как файл трех сигналов
+                t.Call("openFile", strWav);
+                Assert.True(t.Get<bool>("m_bAverageMode"));
+                MasterPane master = t.Get<ZedGraphControl>("m_zedSignal1").MasterPane;
+                Assert.Equal(3, master.PaneList.Count);
+                Assert.Equal(hits.Select(h => h.Max()), master.PaneList.Select(p => ys(p.CurveList[0]).Max()));
+                Assert.Equal(MathUtils.calculateAverage(hits[0], hits[1], hits[2]), t.Get<double[]>("m_ardSignal"));
+            }
+        }
+
+        [Fact]
+        public void NextHitNumberFollowsStoredFiles()
+        {
+            using (TestForm t = new TestForm())
+            {
+                string strPile = Path.Combine(t.Dir, "Data", "Мост", "5");
+                Directory.CreateDirectory(strPile);
+                File.WriteAllText(Path.Combine(strPile, "3_Signal_2026_01_01_00_00_00.wav"), "");
+                File.WriteAllText(Path.Combine(strPile, "7_Signal_2026_01_01_00_00_00.wav"), "");
+                File.WriteAllText(Path.Combine(strPile, "9_Report.pdf"), "");
+                t.Get<NumericUpDown>("m_numPileNum5").Value = 5;
+                t.Get<TextBox>("m_tbObjectName2").Text = "Мост";
+                Assert.All(t.Get<Label[]>("m_arlbHitNums"), lb => Assert.Equal("8", lb.Text));
+                Assert.All(t.Get<TextBox[]>("m_artbObjectNames"), tb => Assert.Equal("Мост", tb.Text));
+                t.Call("updateHitNum");
+                Assert.All(t.Get<Label[]>("m_arlbHitNums"), lb => Assert.Equal("9", lb.Text));
+
+                t.Get<NumericUpDown>("m_numPileNum1").Value = 6;
+                Assert.Equal("1", t.Get<Label>("m_lbHitNum3").Text);
+            }
+        }
+
+        [Fact]
+        public void SettingsAreSavedOnCloseAndReadAtStart()
+        {
+            string strSettings = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "settings.xml");
+            try
+            {
+                string strTxt;
+                using (TestForm t = new TestForm())
+                {
+                    strTxt = t.WriteTxt("pile.txt", TestForm.Pile(10, 3000));
+                    t.Call("openFile", strTxt);
+                    t.Set("m_strLastFolder", t.Dir);
+                    t.Set("m_bDebug", true);
+                    t.Form.Close();
+                    Assert.True(File.Exists(strSettings));
+
+                    using (TestForm t2 = new TestForm())
+                    {
+                        Assert.Equal(strTxt, t2.Get<ToolStripMenuItem>("m_miLastFiles").DropDownItems[0].Text);
+                        Assert.Equal(t.Dir, t2.Get<string>("m_strLastFolder"));
+                        Assert.True(t2.Get<bool>("m_bDebug"));
+                        Assert.True(t2.Get<Panel>("m_plInvert").Visible);
+                        // В отладке заголовок показывает корреляцию авторежима
+                        t2.Get<RadioButton>("m_rbtAuto").Checked = true;
+                        t2.Call("openFile", strTxt);
+                        Assert.Matches(@"^Спектр-3: -?[0-9]", t2.Form.Text);
+                    }
+                }
+            }
+            finally
+            {
+                File.Delete(strSettings);
+            }
+        }
+
+        [Fact]
+        public void CloseDeleteFileAndFolderList()
+        {
+            using (TestForm t = new TestForm())
+            {
+                string strFolder = Path.Combine(t.Dir, "folder");
+                Directory.CreateDirectory(strFolder);
+                t.WriteTxt(Path.Combine("folder", "a.txt"), TestForm.Pile(10, 3000));
+                t.WriteTxt(Path.Combine("folder", "b.txt"), TestForm.Pile(8, 3000));
+                t.Write(Path.Combine("folder", "c.txt"), "не число");
+                t.Set("m_strLastFolder", strFolder);
+                TestForm.AnswerModal(() => t.Call("m_miOpenFolder_Click", null, EventArgs.Empty), DialogResult.OK);
+                Assert.Equal(strFolder, t.Get<string>("m_strLastFolder"));
+                ListBox lbFolder = t.Get<ListBox>("m_lbFolder");
+                Assert.True(lbFolder.Visible);
+                Assert.Equal(new object[] { "a.txt", "b.txt" }, lbFolder.Items.Cast<object>().OrderBy(o => o));
+                Assert.Equal(Path.Combine(strFolder, (string)lbFolder.Items[0]), t.Get<string>("m_strFileName"));
+                lbFolder.SelectedIndex = lbFolder.Items.IndexOf("b.txt");
+                Assert.Equal(Path.Combine(strFolder, "b.txt"), t.Get<string>("m_strFileName"));
+
+                // Удаление с подтверждением: файл пропадает из списка
+                Assert.Equal("Удаление файла", TestForm.AnswerModal(() => t.Call("m_miDeleteFile_Click", null, EventArgs.Empty), DialogResult.No));
+                Assert.True(File.Exists(Path.Combine(strFolder, "b.txt")));
+                TestForm.AnswerModal(() => t.Call("m_miDeleteFile_Click", null, EventArgs.Empty), DialogResult.Yes);
+                Assert.False(File.Exists(Path.Combine(strFolder, "b.txt")));
+                Assert.Equal(new object[] { "a.txt" }, lbFolder.Items.Cast<object>());
+
+                t.Call("m_miCloseFolder_Click", null, EventArgs.Empty);
+                Assert.False(lbFolder.Visible);
+                t.Call("m_miCloseFile_Click", null, EventArgs.Empty);
+                Assert.Null(t.Get<string>("m_strFileName"));
+                Assert.Empty(t.Pane.CurveList);
+                Assert.False(t.Get<ToolStripMenuItem>("m_miDeleteFile").Enabled);
+            }
+        }
+
+        [Fact]
+        public void GraphContextMenuAndPointValues()
+        {
+            using (TestForm t = new TestForm())
+            {
+                ZedGraphControl zed = t.Get<ZedGraphControl>("m_zedSignal2");
+                ContextMenuStrip menu = new ContextMenuStrip();
+                for (int i = 0; i < 8; i++)
+                {
+                    menu.Items.Add(new ToolStripMenuItem("item" + i));
+                }
+                ((ZedGraphControl.ContextMenuBuilderEventHandler)TestForm.Field(zed, "ContextMenuBuilder"))(zed, menu, System.Drawing.Point.Empty, ZedGraphControl.ContextMenuObjectState.Background);
+                Assert.All(menu.Items.Cast<ToolStripItem>(), item => Assert.False(item.Available));
+
+                t.Call("openFile", t.WriteTxt("pile.txt", TestForm.Pile(10, 3000)));
+                menu.Items.Clear();
+                for (int i = 0; i < 8; i++)
+                {
+                    menu.Items.Add(new ToolStripMenuItem("item" + i));
+                }
+                ((ZedGraphControl.ContextMenuBuilderEventHandler)TestForm.Field(zed, "ContextMenuBuilder"))(zed, menu, System.Drawing.Point.Empty, ZedGraphControl.ContextMenuObjectState.Background);
+                Assert.Equal(new string[] { "Печать...", "Показывать значения точек", "Отменить изменение масштаба",
+                    "Отменить все изменения масштаба", "Перерисовать график в автомасштабе" }, menu.Items.Cast<ToolStripItem>().Select(i => i.Text));
+
+                ZedGraphControl.PointValueHandler pointValue = (ZedGraphControl.PointValueHandler)TestForm.Field(zed, "PointValueEvent");
+                CurveItem curve = t.Pane.CurveList[0];
+                Assert.Equal("Длина, м: " + curve.Points[500].X.ToString("f02") + "\nАмплитуда: " + curve.Points[500].Y.ToString("f03"),
+                    pointValue(zed, t.Pane, curve, 500));
+
+                // Перерисовка в автомасштабе возвращает масштаб графика
+                t.Pane.XAxis.Scale.Max = 3;
+                menu.Items[4].PerformClick();
+                Assert.Equal(15, t.Pane.XAxis.Scale.Max);
+
+                t.Get<RadioButton>("m_rbtSpectr").Checked = true;
+                pointValue = (ZedGraphControl.PointValueHandler)TestForm.Field(zed, "PointValueEvent");
+                Assert.StartsWith("Частота, Гц: ", pointValue(zed, t.Pane, t.Pane.CurveList[0], 10));
+            }
+        }
+
+        [Fact]
+        public void FullScreenAboutAndExit()
+        {
+            using (TestForm t = new TestForm())
+            {
+                t.Get<CheckBox>("m_chbStatusVisible").Checked = true;
+                Assert.False(t.Get<StatusStrip>("m_statusStrip").Visible);
+                Assert.Equal(FormBorderStyle.None, t.Form.FormBorderStyle);
+                t.Get<CheckBox>("m_chbStatusVisible").Checked = false;
+                Assert.True(t.Get<StatusStrip>("m_statusStrip").Visible);
+
+                Assert.Equal("О программе", TestForm.AnswerModal(() => t.Call("m_miAbout_Click", null, EventArgs.Empty), DialogResult.OK));
+                Assert.Equal("Закрытие программы", TestForm.AnswerModal(() => t.Call("m_miExit_Click", null, EventArgs.Empty), DialogResult.No));
+                Assert.False(t.Form.IsDisposed);
+                TestForm.AnswerModal(() => t.Call("m_miExit_Click", null, EventArgs.Empty), DialogResult.Yes);
+                Assert.True(t.Form.IsDisposed);
+            }
+        }
     }
 }
