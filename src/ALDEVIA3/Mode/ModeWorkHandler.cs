@@ -131,22 +131,20 @@ namespace Spectr3NotebookTape
 
           break;
         case ModeWorkArg.MODE_NO_SENSOR_EVENT:
-          modeSensorEvent(false, false);
+          modeSensorEvent(false, false, false);
 
           break;
         case ModeWorkArg.MODE_SENSOR_EVENT:
-          modeSensorEvent(true, false);
+          modeSensorEvent(true, false, false);
 
           break;
         case ModeWorkArg.MODE_HUMMER_EVENT:
-          modeSensorEvent(false, true);
+          modeSensorEvent(false, true, false);
 
           break;
         case ModeWorkArg.MODE_FLANK_EVENT:
-          m_bSensor = false;
-          m_bHummer = false;
-          m_bFlank = true;
-          modeHandEvent();
+          m_bHand = true;
+          modeSensorEvent(false, false, true);
           
           break;
         case ModeWorkArg.INTEGRATOR_PRESSED:
@@ -203,11 +201,11 @@ namespace Spectr3NotebookTape
       }
     }
     
-    private void modeSensorEvent(bool bSensor, bool bHummer)
+    private void modeSensorEvent(bool bSensor, bool bHummer, bool bFlank)
     {
       m_bSensor = bSensor;
       m_bHummer = bHummer;
-      m_bFlank = false;
+      m_bFlank = bFlank;
 
       solve();
     }
