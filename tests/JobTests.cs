@@ -455,23 +455,24 @@ namespace Spectr3NotebookTape.Tests
             using (TestForm t = new TestForm())
             {
                 ZedGraphControl zed = t.Get<ZedGraphControl>("m_zedSignal2");
-                ContextMenuStrip menu = new ContextMenuStrip();
-                for (int i = 0; i < 8; i++)
+                Func<ContextMenuStrip> buildMenu = () =>
                 {
-                    menu.Items.Add(new ToolStripMenuItem("item" + i));
-                }
-                ((ZedGraphControl.ContextMenuBuilderEventHandler)TestForm.Field(zed, "ContextMenuBuilder"))(zed, menu, System.Drawing.Point.Empty, ZedGraphControl.ContextMenuObjectState.Background);
+                    ContextMenuStrip menuStrip = new ContextMenuStrip();
+                    for (int i = 0; i < 8; i++)
+                    {
+                        menuStrip.Items.Add(new ToolStripMenuItem("item" + i));
+                    }
+                    ((ZedGraphControl.ContextMenuBuilderEventHandler)TestForm.Field(zed, "ContextMenuBuilder"))(zed, menuStrip, System.Drawing.Point.Empty, ZedGraphControl.ContextMenuObjectState.Background);
+                    return menuStrip;
+                };
+                string[] arstrItems = { "Печать...", "Показывать значения точек", "Отменить изменение масштаба",
+                    "Отменить все изменения масштаба", "Перерисовать график в автомасштабе" };
+                ContextMenuStrip menu = buildMenu();
                 Assert.All(menu.Items.Cast<ToolStripItem>(), item => Assert.False(item.Available));
 
-                t.Call("openFile", t.WriteTxt("pile.txt", TestForm.Pile(10, 3000)));
-                menu.Items.Clear();
-                for (int i = 0; i < 8; i++)
-                {
-                    menu.Items.Add(new ToolStripMenuItem("item" + i));
-                }
-                ((ZedGraphControl.ContextMenuBuilderEventHandler)TestForm.Field(zed, "ContextMenuBuilder"))(zed, menu, System.Drawing.Point.Empty, ZedGraphControl.ContextMenuObjectState.Background);
-                Assert.Equal(new string[] { "Печать...", "Показывать значения точек", "Отменить изменение масштаба",
-                    "Отменить все изменения масштаба", "Перерисовать график в автомасштабе" }, menu.Items.Cast<ToolStripItem>().Select(i => i.Text));
+                t.Call("openFile", saveWav(t, "two.wav", TestForm.Pile(10, 3000), TestForm.Pile(6, 1000)));
+                menu = buildMenu();
+                Assert.Equal(arstrItems, menu.Items.Cast<ToolStripItem>().Select(i => i.Text));
 
                 ZedGraphControl.PointValueHandler pointValue = (ZedGraphControl.PointValueHandler)TestForm.Field(zed, "PointValueEvent");
                 CurveItem curve = t.Pane.CurveList[0];
@@ -486,6 +487,23 @@ namespace Spectr3NotebookTape.Tests
                 t.Get<RadioButton>("m_rbtSpectr").Checked = true;
                 pointValue = (ZedGraphControl.PointValueHandler)TestForm.Field(zed, "PointValueEvent");
                 Assert.StartsWith("Частота, Гц: ", pointValue(zed, t.Pane, t.Pane.CurveList[0], 10));
+
+                // Во фланговом режиме меню и подсказки у MainForm, после него снова у художника: по одному
+                t.Get<RadioButton>("m_rbtSignal").Checked = true;
+                t.Get<RadioButton>("m_rbtFlank").Checked = true;
+                menu = buildMenu();
+                Assert.Equal(arstrItems, menu.Items.Cast<ToolStripItem>().Select(i => i.Text));
+                Assert.Single(((Delegate)TestForm.Field(zed, "PointValueEvent")).GetInvocationList());
+                t.Pane.XAxis.Scale.Max = 3;
+                t.Pane.CurveList.Clear();
+                menu.Items[4].PerformClick();
+                Assert.Equal(15, t.Pane.XAxis.Scale.Max);
+                Assert.Equal(new object[] { 5, 6, 7 }, t.Pane.CurveList.Select(c => c.Tag));
+
+                t.Get<RadioButton>("m_rbtNoUse").Checked = true;
+                menu = buildMenu();
+                Assert.Equal(arstrItems, menu.Items.Cast<ToolStripItem>().Select(i => i.Text));
+                Assert.Single(((Delegate)TestForm.Field(zed, "PointValueEvent")).GetInvocationList());
             }
         }
 

@@ -153,6 +153,8 @@ namespace Spectr3NotebookTape
 				graphPane.YAxis.Scale.Align = AlignP.Inside;
 				graphPane.YAxis.MajorGrid.IsVisible = true;
 				graphPane.Chart.Fill = new Fill(Color.White, SystemColors.Control, 45f);
+				this.m_graphPanesHandler.removeAllPointValueHandler();
+				this.m_graphPanesHandler.removeAllContextMenuBuilder();
 				for (int k = 0; k < this.m_arZedSignals.Length; k++)
 				{
 					this.m_arZedSignals[k].GraphPane = graphPane;
@@ -187,6 +189,11 @@ namespace Spectr3NotebookTape
 			graphPane2.YAxis.Title.FontSpec.FontColor = graphPane2.XAxis.Title.FontSpec.FontColor;
 			this.m_zedSignal1.AxisChange();
 			this.m_zedSignal1.Invalidate();
+		}
+		public void removeFlankGraphHandlers()
+		{
+			this.m_graphPanesHandler.removePointValueHandler(new ZedGraphControl.PointValueHandler(this.signalPointValueHandler));
+			this.m_graphPanesHandler.removeContextMenuBuilder(new ZedGraphControl.ContextMenuBuilderEventHandler(this.signalContextMenuBuilder));
 		}
 		private double[] calculateFlankResultSignal(double[] ardSignal1, double[] ardSignal2)
 		{

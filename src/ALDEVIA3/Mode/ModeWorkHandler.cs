@@ -337,6 +337,7 @@ namespace Spectr3NotebookTape
       }
       if (m_currentPainter != null)
       {
+        m_parent.removeFlankGraphHandlers();
         m_currentPainter.repaint(this, m_graphPanesHandler);
       }
     }

@@ -68,6 +68,8 @@ namespace Spectr3NotebookTape
 
     // массив графиков
     private ZedGraphControl[] m_arZedSignals = new ZedGraphControl[5];
+    // сеть графиков, общая с художниками
+    private GraphPanesHandler m_graphPanesHandler;
     // массив надписей, содержащих тексты объектов контроля
     private TextBox[] m_artbObjectNames = new TextBox[5];
     // массив полей ввода, содержащих номера свай
@@ -242,11 +244,11 @@ namespace Spectr3NotebookTape
       // Корректируем некорректные данные объекта контроля
       correctObjectMetadata();
 
-      GraphPanesHandler graphPanesHandler = new GraphPanesHandler(m_arZedSignals);
-      GraphPainterFactory.initialize(graphPanesHandler);
+      m_graphPanesHandler = new GraphPanesHandler(m_arZedSignals);
+      GraphPainterFactory.initialize(m_graphPanesHandler);
 
       ModeWorkHandler mh = ModeWorkHandler.getInstance();
-      mh.setInitParams(this, graphPanesHandler);
+      mh.setInitParams(this, m_graphPanesHandler);
       addObserver(mh);
     }
     #endregion
