@@ -48,7 +48,8 @@ public class Filter
     public Filter(string strFileName)
     {
         m_strFileName = strFileName;
-        compile();
+        if (!compile())
+            throw new InvalidDataException("Неверный формат файла фильтра: " + strFileName);
     }
 
     public bool compile()

@@ -91,6 +91,14 @@ namespace Spectr3NotebookTape.Tests
                 Assert.Equal(strTxt, items[1].Text);
                 t.Call("fileItemClick", items[1], EventArgs.Empty);
                 Assert.Equal(strTxt, t.Get<ToolStripStatusLabel>("m_slbOpenFile").Text);
+
+                // Одиннадцатый файл вытесняет самый старый
+                string[] arstrNew = Enumerable.Range(0, 9).Select(i => t.WriteTxt(i + ".txt", TestForm.Pile(10, 3000))).ToArray();
+                foreach (string strFile in arstrNew)
+                {
+                    t.Call("openFile", strFile);
+                }
+                Assert.Equal(arstrNew.Reverse().Concat(new string[] { strTxt }), items.Cast<ToolStripItem>().Take(10).Select(i => i.Text));
             }
         }
 
@@ -218,6 +226,9 @@ namespace Spectr3NotebookTape.Tests
                 t.Get<RadioButton>("m_rbtFlank").Checked = true;
                 Assert.Equal(new object[] { 5, 6, 7 }, t.Pane.CurveList.Select(c => c.Tag));
                 Assert.Equal("Результирующий сигнал", t.Pane.YAxisList[2].Title.Text);
+                double[] ard1 = ys(t.Pane.CurveList[0]), ard2 = ys(t.Pane.CurveList[1]);
+                Assert.Equal(Enumerable.Range(1, 2046).Select(i => Math.Abs(ard1[i] - ard2[i + 1]) < Math.Abs(ard1[i] - ard2[i - 1])
+                    ? ard1[i] - ard2[i + 1] : ard1[i] - ard2[i - 1]), ys(t.Pane.CurveList[2]));
 
                 t.Get<RadioButton>("m_rbtNoUse").Checked = true;
                 Assert.Single(t.Pane.CurveList);
@@ -521,8 +532,13 @@ namespace Spectr3NotebookTape.Tests
                 Assert.Equal("О программе", TestForm.AnswerModal(() => t.Call("m_miAbout_Click", null, EventArgs.Empty), DialogResult.OK));
                 Assert.Equal("Закрытие программы", TestForm.AnswerModal(() => t.Call("m_miExit_Click", null, EventArgs.Empty), DialogResult.No));
                 Assert.False(t.Form.IsDisposed);
+                string strSettings = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "settings.xml");
+                File.Delete(strSettings);
                 TestForm.AnswerModal(() => t.Call("m_miExit_Click", null, EventArgs.Empty), DialogResult.Yes);
                 Assert.True(t.Form.IsDisposed);
+                // Выход через меню закрывает форму как обычно: настройки сохранены
+                Assert.True(File.Exists(strSettings));
+                File.Delete(strSettings);
             }
         }
     }

@@ -42,14 +42,16 @@ namespace Spectr3NotebookTape.Tests
             hipass.apply(ardOut, Enumerable.Repeat(5.0, 2048).ToArray());
             Assert.InRange(ardOut[2047], -0.25, 0.25);
 
-            // Испорченный файл: разбор не проходит
+            // Испорченный файл: разбор не проходит, фильтр не создается
             string strBroken = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".fcf");
             try
             {
-                File.WriteAllText(strBroken, "% Number of Sections  : 1\nSOS matrix:\n1 2 1 1 x 0.5\nScale Values:\n0.1\n");
-                Assert.False(new Filter(strBroken).compile());
-                File.WriteAllText(strBroken, "% Number of Sections  : два\n");
-                Assert.False(new Filter(strBroken).compile());
+                foreach (string strText in new string[] { "% Number of Sections  : 1\nSOS matrix:\n1 2 1 1 x 0.5\nScale Values:\n0.1\n",
+                    "% Number of Sections  : два\n", "% Number of Sections  : 1\nSOS matrix:\n1 2 1 1 -1.5 0.6\n" })
+                {
+                    File.WriteAllText(strBroken, strText);
+                    Assert.Throws<InvalidDataException>(() => new Filter(strBroken));
+                }
             }
             finally
             {

@@ -207,7 +207,7 @@ namespace Spectr3NotebookTape
 				}
 				else
 				{
-					result[i] = (ardSignal1[i] + ardSignal2[i - 1]) / 2.0;
+					result[i] = ardSignal1[i] - ardSignal2[i - 1];
 				}
 			}
 			return result;
@@ -418,7 +418,7 @@ namespace Spectr3NotebookTape
 				num2 = mathemAnalyzer.getStartFinalIdx();
 				int stopFinalIdx2 = mathemAnalyzer.getStopFinalIdx();
 				bool flag2 = Math.Abs(mathemAnalyzer.getCorrFinal()) > CORRELATION_TRESHOLD;
-				double doubleLength3 = this.m_mathAnalyzer.getDoubleLength();
+				double doubleLength3 = mathemAnalyzer.getDoubleLength();
 				graphPane.XAxis.Scale.Min = 0.0 - (double)this.m_iVelocity * this.m_dDeltaT * (double)num2 / 2.0;
 				graphPane.XAxis.Scale.Max = (doubleLength3 * 1.5);
 				IEnumerator enumerator = mathemAnalyzer.enumerateFinalSignal();

@@ -803,7 +803,7 @@ namespace Spectr3NotebookTape
 			
 			if (MessageBox.Show(strMessage, strCaption, buttons, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
 			{
-				Dispose();
+				Close();
 			}
 		}
 

@@ -20,7 +20,7 @@ public class FixedStringList
     {
         m_vList.Remove(strItem);
         if (m_vList.Count == m_iCapacity)
-            m_vList.RemoveAt((int)(m_iCapacity - 1));
+            m_vList.RemoveAt(0);
 
         m_vList.Add(strItem);
     }

@@ -35,6 +35,11 @@ public class MathemAnalyzer
     public const int PRE_RECORD = 0;
 
     /// <summary>
+    /// Наибольший коэффициент экспоненциального усиления (как у ползунка Ma)
+    /// </summary>
+    private const double MA_MAX = 0.05;
+
+    /// <summary>
     /// индекс в спектре, после которого начинается высокочастотная область
     /// </summary>
     private const int MAX_SPECTR_IDX = 140;
@@ -904,7 +909,7 @@ public class MathemAnalyzer
                 dTmp = dPrevMaxMin;
                 dPrevMaxMin = calculateMaxMin(arMaximums, arMinimums);
 
-            } while (!(dPrevMaxMin < dTmp));
+            } while (!(dPrevMaxMin < dTmp) && dInitialMA < MA_MAX);
 
             dInitialMA -= 0.001;
             m_iFinalTd = iInitialTd;

@@ -46,13 +46,13 @@ public class SerialDriverException : Exception
     /// Для задания стандартных сообщений об ошибке
     /// </summary>
     /// <param name="wrapped"></param>
-    public SerialDriverException(Exception wrapped)
+    public SerialDriverException(Exception wrapped) : base(wrapped.Message, wrapped)
     {
         m_exception = wrapped;
     }
 
     public override String Message
     {
-        get { return m_message; }
+        get { return m_message ?? base.Message; }
     }
 }

@@ -278,7 +278,7 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
             iSourcePeakIdx = reportMath.getStartFinalIdx();
             int iStartIdx = reportMath.getStopFinalIdx();
             bool isLengthResolved = reportMath.isLengthResolved();
-            double dLengthAsDouble = m_mathAnalyzer.getDoubleLength();
+            double dLengthAsDouble = reportMath.getDoubleLength();
 
             // Настраиваем значения осей, чтобы все было видно
             // Пики могут быть смещены
