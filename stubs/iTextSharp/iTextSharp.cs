@@ -1,5 +1,5 @@
 // Замена iTextSharp, написанная для этого проекта (stand-in for iTextSharp written for this project):
-// только те члены, которые вызывает MainForm.createReportPdf (src/SpectrDrv/MainForm.cs).
+// только те члены, которые вызывает MainForm.createReportPdf (src/MainForm.Report.cs).
 // Саму запись PDF делает PDFsharp 6 (hands the PDF writing to PDFsharp).
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,7 @@
 using LibUsbDotNet.Main;
 using LibUsbDotNet;
 
-namespace Spectr3NotebookTape.LanmeMex
+namespace Spectr3NotebookTape.Usb
 {
     class USBSerialHandler
     {

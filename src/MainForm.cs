@@ -10,7 +10,7 @@ using System.Windows.Forms;
 using System.Xml;
 
 using Spectr3NotebookTape.GraphPainters;
-using Spectr3NotebookTape.LanmeMex;
+using Spectr3NotebookTape.Usb;
 
 using ZedGraph;
 
