@@ -94,7 +94,7 @@ namespace Spectr3NotebookTape
       return m_arHits[1];
     }
 
-    public double[] getFirdSignal()
+    public double[] getThirdSignal()
     {
       return m_arHits[2];
     }

@@ -45,7 +45,7 @@ public class CommandFactory {
 	/**
 	 * Транзакция: запись-чтение
 	 */
-	private static bool commandTransaction( byte[] writeBuffer, int count, byte[] readBuffer, int bytesRead, int offset, ISerialWriter writer, ISeralReader reader ) {
+	private static bool commandTransaction( byte[] writeBuffer, int count, byte[] readBuffer, int bytesRead, int offset, ISerialWriter writer, ISerialReader reader ) {
 		int iWrittenBytes;
 		int iRetCode;
 
@@ -89,7 +89,7 @@ public class CommandFactory {
 	 */
 	private class ReadStatusCommand: ICommand {
 
-		public E_Status run( ISerialWriter writer, ISeralReader reader, byte[] arData ) {
+		public E_Status run( ISerialWriter writer, ISerialReader reader, byte[] arData ) {
 			CommandFactory.m_strErrorMessage = "";
 			CommandFactory.m_dataBufTx[0] = 0; //команда 
             if (CommandFactory.commandTransaction(CommandFactory.m_dataBufTx, 1, CommandFactory.m_dataBufRx, 1, 0, writer, reader)) {
@@ -121,7 +121,7 @@ public class CommandFactory {
 	 */
 	private class ReadDataCommand: ICommand {
 
-		public E_Status run( ISerialWriter writer, ISeralReader reader, byte[] arData ) {
+		public E_Status run( ISerialWriter writer, ISerialReader reader, byte[] arData ) {
 			CommandFactory.m_strErrorMessage = "";
 			CommandFactory.m_dataBufTx[0] = 1; //команда 
             if (CommandFactory.commandTransaction(CommandFactory.m_dataBufTx, 1, CommandFactory.m_dataBufRx, CommandFactory.DATA_LENGTH_DOUBLE, 0, writer, reader))
@@ -148,7 +148,7 @@ public class CommandFactory {
 	 * 0000 1101 - сигнал с 0-го канала без обработки, обход 0-15 и 16-31 без обработки.
 	 */
 	private class ConfigChannelsCommand: ICommand {
-		public E_Status run( ISerialWriter writer, ISeralReader reader, byte[] arData ) {
+		public E_Status run( ISerialWriter writer, ISerialReader reader, byte[] arData ) {
 			CommandFactory.m_strErrorMessage = "";
 			CommandFactory.m_dataBufTx[0] = 2; //команда
 			CommandFactory.m_dataBufTx[1] = arData[0]; //параметры. Косячно для EZ-USB.

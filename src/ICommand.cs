@@ -17,6 +17,6 @@ public enum E_Status
 
 public interface ICommand
 {
-    E_Status run(ISerialWriter writer, ISeralReader reader, byte[] arData);
+    E_Status run(ISerialWriter writer, ISerialReader reader, byte[] arData);
     string getErrorMessage();
 }

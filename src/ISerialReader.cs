@@ -1,7 +1,7 @@
 using LibUsbDotNet;
 using LibUsbDotNet.Main;
 
-public interface ISeralReader
+public interface ISerialReader
 {
     int read(byte[] buffer, int timeout, out int transferLength);
 

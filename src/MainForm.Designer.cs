@@ -70,7 +70,7 @@ namespace Spectr3NotebookTape
       this.m_btMaPlus = new System.Windows.Forms.Button();
       this.label1 = new System.Windows.Forms.Label();
       this.m_numTdEnd = new System.Windows.Forms.NumericUpDown();
-      this.m_chbStatusVisible = new System.Windows.Forms.CheckBox();
+      this.m_chbFullScreen = new System.Windows.Forms.CheckBox();
       this.m_zedSignal1 = new ZedGraph.ZedGraphControl();
       this.label2 = new System.Windows.Forms.Label();
       this.m_tbObjectName1 = new System.Windows.Forms.TextBox();
@@ -272,7 +272,7 @@ namespace Spectr3NotebookTape
       this.m_lbFolder.IntegralHeight = false;
       this.m_lbFolder.Name = "m_lbFolder";
       this.m_lbFolder.Visible = false;
-      this.m_lbFolder.SelectedIndexChanged += new System.EventHandler(this.m_cbFolder_SelectedIndexChanged);
+      this.m_lbFolder.SelectedIndexChanged += new System.EventHandler(this.m_lbFolder_SelectedIndexChanged);
       // 
       // m_chbInvertSignal
       // 
@@ -514,14 +514,14 @@ namespace Spectr3NotebookTape
       this.m_numTdEnd.ValueChanged += new System.EventHandler(this.m_numTdEnd_ValueChanged);
       this.m_numTdEnd.Location = new System.Drawing.Point(120, 184);
       // 
-      // m_chbStatusVisible
+      // m_chbFullScreen
       // 
-      this.m_chbStatusVisible.Location = new System.Drawing.Point(8, 6);
-      this.m_chbStatusVisible.Name = "m_chbStatusVisible";
-      this.m_chbStatusVisible.Size = new System.Drawing.Size(190, 24);
-      this.m_chbStatusVisible.Text = "Полный экран";
-      this.m_chbStatusVisible.UseVisualStyleBackColor = true;
-      this.m_chbStatusVisible.CheckedChanged += new System.EventHandler(this.m_chbStatusVisible_CheckedChanged);
+      this.m_chbFullScreen.Location = new System.Drawing.Point(8, 6);
+      this.m_chbFullScreen.Name = "m_chbFullScreen";
+      this.m_chbFullScreen.Size = new System.Drawing.Size(190, 24);
+      this.m_chbFullScreen.Text = "Полный экран";
+      this.m_chbFullScreen.UseVisualStyleBackColor = true;
+      this.m_chbFullScreen.CheckedChanged += new System.EventHandler(this.m_chbFullScreen_CheckedChanged);
       // 
       // m_zedSignal1
       // 
@@ -1045,7 +1045,7 @@ namespace Spectr3NotebookTape
       // 
       // m_plSide5
       // 
-      this.m_plSide5.Controls.Add(this.m_chbStatusVisible);
+      this.m_plSide5.Controls.Add(this.m_chbFullScreen);
       this.m_plSide5.Dock = System.Windows.Forms.DockStyle.Left;
       this.m_plSide5.Name = "m_plSide5";
       this.m_plSide5.Size = new System.Drawing.Size(200, 600);
@@ -1169,7 +1169,7 @@ namespace Spectr3NotebookTape
     private System.Windows.Forms.Label m_lbMa;
     private System.Windows.Forms.Button m_btMaPlus;
     private System.Windows.Forms.Label label1;
-    private System.Windows.Forms.CheckBox m_chbStatusVisible;
+    private System.Windows.Forms.CheckBox m_chbFullScreen;
     private System.Windows.Forms.Label label2;
     private System.Windows.Forms.TextBox m_tbObjectName1;
     private System.Windows.Forms.Label label3;

@@ -42,8 +42,8 @@ namespace Spectr3NotebookTape
 		}
 		private void m_numPileNum_ValueChanged(object sender, EventArgs e)
 		{
-			int num = (int)((NumericUpDown)sender).Tag;
-			int value = (int)this.m_arnumPileNums[num].Value;
+			int iSelected = (int)((NumericUpDown)sender).Tag;
+			int value = (int)this.m_arnumPileNums[iSelected].Value;
 			for (int i = 0; i < this.m_arnumPileNums.Length; i++)
 			{
 				this.m_arnumPileNums[i].ValueChanged -= new EventHandler(this.m_numPileNum_ValueChanged);
@@ -54,8 +54,8 @@ namespace Spectr3NotebookTape
 		}
 		private void m_tbObjectName1_TextChanged(object sender, EventArgs e)
 		{
-			int num = (int)((TextBox)sender).Tag;
-			string text = this.m_artbObjectNames[num].Text.Trim();
+			int iSelected = (int)((TextBox)sender).Tag;
+			string text = this.m_artbObjectNames[iSelected].Text.Trim();
 			for (int i = 0; i < this.m_artbObjectNames.Length; i++)
 			{
 				this.m_artbObjectNames[i].TextChanged -= new EventHandler(this.m_tbObjectName1_TextChanged);
@@ -86,7 +86,7 @@ namespace Spectr3NotebookTape
 		{
 			if (this.m_ardSignal != null)
 			{
-				double[] array = this.calculateAmplifierSignal(this.m_ardSignal);
+				double[] ardSignal1 = this.calculateAmplifierSignal(this.m_ardSignal);
 				GraphPane graphPane = this.m_zedSignal1.GraphPane;
 				this.setGraphFontSize(graphPane, 10);
 				graphPane.GraphObjList.Clear();
@@ -94,54 +94,53 @@ namespace Spectr3NotebookTape
 				graphPane.YAxis.Scale.MinAuto = true;
 				graphPane.YAxis.Scale.MaxAuto = true;
 				this.m_plSignal.Clear();
-				int num = array.Length;
-				int num2 = 0;
-				this.m_iStartIdx = num2;
-				for (int i = 0; i < num; i++)
+				int iCount = ardSignal1.Length;
+				int iStartIdx = 0;
+				this.m_iStartIdx = iStartIdx;
+				for (int i = 0; i < iCount; i++)
 				{
-					this.m_plSignal.Add(((double)this.m_iVelocity * this.m_dDeltaT * (double)(i - num2) / 2.0), array[i]);
+					this.m_plSignal.Add(this.m_iVelocity * this.m_dDeltaT * (i - iStartIdx) / 2.0, ardSignal1[i]);
 				}
-				graphPane.XAxis.Scale.Min = 0.0 - (double)this.m_iVelocity * this.m_dDeltaT * (double)num2 / 2.0;
-				graphPane.XAxis.Scale.Max = ((double)this.m_numTdEnd.Value * 1.5);
+				graphPane.XAxis.Scale.Min = 0.0 - this.m_iVelocity * this.m_dDeltaT * iStartIdx / 2.0;
+				graphPane.XAxis.Scale.Max = (double)this.m_numTdEnd.Value * 1.5;
 				graphPane.XAxis.Title.Text = "Длина, м";
 				graphPane.CurveList.Clear();
 				graphPane.YAxis.Title.Text = "Сигнал";
 				graphPane.Title.Text = "Сигнал";
 				
 				graphPane.YAxisList.Clear();
-				int num3 = graphPane.AddYAxis("Канал 1");
+				int iYAxisIndex1 = graphPane.AddYAxis("Канал 1");
 				LineItem lineItem = graphPane.AddCurve("", this.m_plSignal, Color.Red, SymbolType.None);
-				lineItem.YAxisIndex = num3;
-				graphPane.YAxisList[num3].Title.FontSpec.FontColor = Color.Red;
+				lineItem.YAxisIndex = iYAxisIndex1;
+				graphPane.YAxisList[iYAxisIndex1].Title.FontSpec.FontColor = Color.Red;
 				lineItem.Tag = 5;
-				int num4 = 1;
+				int iYAxisIndex2 = 1;
 				if (this.m_ardSignal2 != null)
 				{
 					this.m_plSignal2.Clear();
-					double[] ardSignal = this.m_ardSignal2;
-					ardSignal = this.calculateAmplifierSignal(ardSignal);
-					num = ardSignal.Length;
-					for (int j = 0; j < num; j++)
+					double[] ardSignal2 = this.calculateAmplifierSignal(this.m_ardSignal2);
+					iCount = ardSignal2.Length;
+					for (int j = 0; j < iCount; j++)
 					{
-						this.m_plSignal2.Add(((double)this.m_iVelocity * this.m_dDeltaT * (double)(j - num2) / 2.0), ardSignal[j]);
+						this.m_plSignal2.Add(this.m_iVelocity * this.m_dDeltaT * (j - iStartIdx) / 2.0, ardSignal2[j]);
 					}
-					num4 = graphPane.AddYAxis("Канал 2");
+					iYAxisIndex2 = graphPane.AddYAxis("Канал 2");
 					LineItem lineItem2 = graphPane.AddCurve("", this.m_plSignal2, Color.Blue, SymbolType.None);
-					lineItem2.YAxisIndex = num4;
-					graphPane.YAxisList[num4].Title.FontSpec.FontColor = Color.Blue;
-					graphPane.YAxisList[num4].MajorGrid.IsZeroLine = true;
+					lineItem2.YAxisIndex = iYAxisIndex2;
+					graphPane.YAxisList[iYAxisIndex2].Title.FontSpec.FontColor = Color.Blue;
+					graphPane.YAxisList[iYAxisIndex2].MajorGrid.IsZeroLine = true;
 					lineItem2.Tag = 6;
-					double[] ardSignal2 = this.calculateFlankResultSignal(array, ardSignal);
+					double[] ardResultSignal = this.calculateFlankResultSignal(ardSignal1, ardSignal2);
 					this.m_plSignal3.Clear();
-					for (int j = 1; j < num - 1; j++)
+					for (int j = 1; j < iCount - 1; j++)
 					{
-						this.m_plSignal3.Add(((double)this.m_iVelocity * this.m_dDeltaT * (double)(j - num2) / 2.0), ardSignal2[j]);
+						this.m_plSignal3.Add(this.m_iVelocity * this.m_dDeltaT * (j - iStartIdx) / 2.0, ardResultSignal[j]);
 					}
-					int num5 = graphPane.AddYAxis("Результирующий сигнал");
+					int iYAxisIndex3 = graphPane.AddYAxis("Результирующий сигнал");
 					LineItem lineItem3 = graphPane.AddCurve("", this.m_plSignal3, Color.DarkGreen, SymbolType.None);
-					lineItem3.YAxisIndex = num5;
-					graphPane.YAxisList[num5].Title.FontSpec.FontColor = Color.DarkGreen;
-					graphPane.YAxisList[num5].MajorGrid.IsZeroLine = true;
+					lineItem3.YAxisIndex = iYAxisIndex3;
+					graphPane.YAxisList[iYAxisIndex3].Title.FontSpec.FontColor = Color.DarkGreen;
+					graphPane.YAxisList[iYAxisIndex3].MajorGrid.IsZeroLine = true;
 					lineItem3.Tag = 7;
 				}
 				graphPane.XAxis.MajorGrid.IsVisible = true;
@@ -173,20 +172,20 @@ namespace Spectr3NotebookTape
 					this.m_arZedSignals[k].AxisChange();
 					this.m_arZedSignals[k].Invalidate();
 
-					if (num4 < graphPane.YAxisList.Count)
+					if (iYAxisIndex2 < graphPane.YAxisList.Count)
 					{
-						graphPane.YAxisList[num4].Scale.Min = graphPane.YAxisList[num3].Scale.Min;
-						graphPane.YAxisList[num4].Scale.Max = graphPane.YAxisList[num3].Scale.Max;
+						graphPane.YAxisList[iYAxisIndex2].Scale.Min = graphPane.YAxisList[iYAxisIndex1].Scale.Min;
+						graphPane.YAxisList[iYAxisIndex2].Scale.Max = graphPane.YAxisList[iYAxisIndex1].Scale.Max;
 					}
 				}
 				return;
 			}
-			GraphPane graphPane2 = this.m_zedSignal1.GraphPane;
-			graphPane2.CurveList.Clear();
-			graphPane2.Title.Text = "Сигнал";
-			graphPane2.XAxis.Title.Text = "Длина, м";
-			graphPane2.YAxis.Title.Text = "мм/с";
-			graphPane2.YAxis.Title.FontSpec.FontColor = graphPane2.XAxis.Title.FontSpec.FontColor;
+			GraphPane emptyPane = this.m_zedSignal1.GraphPane;
+			emptyPane.CurveList.Clear();
+			emptyPane.Title.Text = "Сигнал";
+			emptyPane.XAxis.Title.Text = "Длина, м";
+			emptyPane.YAxis.Title.Text = "мм/с";
+			emptyPane.YAxis.Title.FontSpec.FontColor = emptyPane.XAxis.Title.FontSpec.FontColor;
 			this.m_zedSignal1.AxisChange();
 			this.m_zedSignal1.Invalidate();
 		}
@@ -251,23 +250,23 @@ namespace Spectr3NotebookTape
 			graphPane.YAxis.Scale.MinAuto = true;
 			graphPane.YAxis.Scale.MaxAuto = true;
 			graphPane.Border = new Border(false, Color.White, 1f);
-			double[] array = null;
-			int num = 0;
-			int num2 = 0;
+			double[] ardAmplified = null;
+			int iCount = 0;
+			int iStartIdx = 0;
 			if (this.m_chbAllGraph.Checked && this.m_bAverageMode)
 			{
 				MasterPane masterPane = zedGraphControl.MasterPane;
 				masterPane.PaneList.Clear();
 				if (this.m_rbtHand.Checked)
 				{
-					double[][] array2 = new double[][]
+					double[][] arSignals = new double[][]
 					{
 						this.m_ardAverageSignal1,
 						this.m_ardAverageSignal2,
 						this.m_ardAverageSignal3
 					};
-					int num3 = 1;
-					foreach (double[] ardSignal in array2)
+					int iSignalIdx = 1;
+					foreach (double[] ardSignal in arSignals)
 					{
 						graphPane = new GraphPane();
 						graphPane.XAxis.Title.Text = "";
@@ -279,19 +278,19 @@ namespace Spectr3NotebookTape
 						graphPane.YAxis.Scale.MinAuto = true;
 						graphPane.YAxis.Scale.MaxAuto = true;
 						graphPane.Border = new Border(false, Color.White, 1f);
-						array = this.calculateAmplifierSignal(ardSignal);
-						PointPairList pointPairList = new PointPairList();
-						num = array.Length;
-						num2 = this.findStartIdx(array);
-						for (int j = 0; j < num; j++)
+						ardAmplified = this.calculateAmplifierSignal(ardSignal);
+						PointPairList signalList = new PointPairList();
+						iCount = ardAmplified.Length;
+						iStartIdx = this.findStartIdx(ardAmplified);
+						for (int j = 0; j < iCount; j++)
 						{
-							pointPairList.Add(((double)this.m_iVelocity * this.m_dDeltaT * (double)(j - num2) / 2.0), array[j]);
+							signalList.Add(this.m_iVelocity * this.m_dDeltaT * (j - iStartIdx) / 2.0, ardAmplified[j]);
 						}
-						graphPane.AddCurve("", pointPairList, Color.Red, SymbolType.None);
-						graphPane.XAxis.Scale.Min = 0.0 - (double)this.m_iVelocity * this.m_dDeltaT * (double)num2 / 2.0;
-						graphPane.XAxis.Scale.Max = ((double)this.m_numTdEnd.Value * 1.5);
+						graphPane.AddCurve("", signalList, Color.Red, SymbolType.None);
+						graphPane.XAxis.Scale.Min = 0.0 - this.m_iVelocity * this.m_dDeltaT * iStartIdx / 2.0;
+						graphPane.XAxis.Scale.Max = (double)this.m_numTdEnd.Value * 1.5;
 						masterPane.Add(graphPane);
-						num3++;
+						iSignalIdx++;
 					}
 					Graphics graphics = this.CreateGraphics();
 					try
@@ -302,52 +301,48 @@ namespace Spectr3NotebookTape
 					{
 						if (graphics != null)
 						{
-							((IDisposable)graphics).Dispose();
+							graphics.Dispose();
 						}
 					}
 				}
 				else
 				{
-					double[][] array3 = new double[][]
+					double[][] arFinalSignals = new double[][]
 					{
 						Utils.enumeratorToDoubleArray(this.m_arThreeMathAnalyzer[0].enumerateFinalSignal()),
 						Utils.enumeratorToDoubleArray(this.m_arThreeMathAnalyzer[1].enumerateFinalSignal()),
 						Utils.enumeratorToDoubleArray(this.m_arThreeMathAnalyzer[2].enumerateFinalSignal())
 					};
-					int num4 = 1;
-					double num5 = 0.0;
-					MathemAnalyzer[] arThreeMathAnalyzer = this.m_arThreeMathAnalyzer;
-					for (int k = 0; k < arThreeMathAnalyzer.Length; k++)
+					int iSignalIdx = 1;
+					double dMaxLength = 0.0;
+					foreach (MathemAnalyzer mathemAnalyzer in this.m_arThreeMathAnalyzer)
 					{
-						MathemAnalyzer mathemAnalyzer = arThreeMathAnalyzer[k];
-						double doubleLength = mathemAnalyzer.getDoubleLength();
-						if (doubleLength > num5)
+						double dLength = mathemAnalyzer.getDoubleLength();
+						if (dLength > dMaxLength)
 						{
-							num5 = doubleLength;
+							dMaxLength = dLength;
 						}
 					}
-					double[][] array4 = array3;
-					for (int i = 0; i < array4.Length; i++)
+					foreach (double[] ardFinalSignal in arFinalSignals)
 					{
-						double[] array5 = array4[i];
-						bool flag = Math.Abs(this.m_arThreeMathAnalyzer[num4 - 1].getCorrFinal()) > CORRELATION_TRESHOLD;
-						double doubleLength2 = this.m_arThreeMathAnalyzer[num4 - 1].getDoubleLength();
-						num2 = this.m_arThreeMathAnalyzer[num4 - 1].getStartFinalIdx();
-						int stopFinalIdx = this.m_arThreeMathAnalyzer[num4 - 1].getStopFinalIdx();
-						PointPairList pointPairList2 = new PointPairList();
-						PointPairList pointPairList3 = new PointPairList();
-						this.fillVertLine(array5, pointPairList2, num2, num2);
-						this.fillVertLine(array5, pointPairList3, stopFinalIdx, num2);
-						PointPairList pointPairList = this.m_arplThreeSignals[num4 - 1];
-						pointPairList.Clear();
-						num = (int)((double)stopFinalIdx * 1.5);
-						if (num > array5.Length)
+						bool bLengthResolved = Math.Abs(this.m_arThreeMathAnalyzer[iSignalIdx - 1].getCorrFinal()) > CORRELATION_TRESHOLD;
+						double dLength = this.m_arThreeMathAnalyzer[iSignalIdx - 1].getDoubleLength();
+						iStartIdx = this.m_arThreeMathAnalyzer[iSignalIdx - 1].getStartFinalIdx();
+						int iStopIdx = this.m_arThreeMathAnalyzer[iSignalIdx - 1].getStopFinalIdx();
+						PointPairList listMark1 = new PointPairList();
+						PointPairList listMark2 = new PointPairList();
+						this.fillVertLine(ardFinalSignal, listMark1, iStartIdx, iStartIdx);
+						this.fillVertLine(ardFinalSignal, listMark2, iStopIdx, iStartIdx);
+						PointPairList signalList = this.m_arplThreeSignals[iSignalIdx - 1];
+						signalList.Clear();
+						iCount = (int)(iStopIdx * 1.5);
+						if (iCount > ardFinalSignal.Length)
 						{
-							num = array5.Length;
+							iCount = ardFinalSignal.Length;
 						}
-						for (int j = 0; j < num; j++)
+						for (int j = 0; j < iCount; j++)
 						{
-							pointPairList.Add(((double)this.m_iVelocity * this.m_dDeltaT * (double)(j - num2) / 2.0), array5[j]);
+							signalList.Add(this.m_iVelocity * this.m_dDeltaT * (j - iStartIdx) / 2.0, ardFinalSignal[j]);
 						}
 						graphPane = new GraphPane();
 						graphPane.XAxis.Title.Text = "";
@@ -360,33 +355,33 @@ namespace Spectr3NotebookTape
 						graphPane.YAxis.Scale.MaxAuto = true;
 						graphPane.Border = new Border(false, Color.White, 1f);
 						this.setGraphFontSize(graphPane, 10);
-						graphPane.XAxis.Scale.Min = 0.0 - (double)this.m_iVelocity * this.m_dDeltaT * (double)num2 / 2.0;
-						graphPane.XAxis.Scale.Max = (num5 * 1.5);
+						graphPane.XAxis.Scale.Min = 0.0 - this.m_iVelocity * this.m_dDeltaT * iStartIdx / 2.0;
+						graphPane.XAxis.Scale.Max = dMaxLength * 1.5;
 						graphPane.YAxisList.Clear();
-						int num6 = graphPane.AddYAxis("");
-						string label = flag ? ("L = " + doubleLength2.ToString("f02") + "м") : "Не удалось вычислить длину!";
-						LineItem lineItem = graphPane.AddCurve(label, pointPairList, Color.Red, SymbolType.None);
+						int iYAxisIndex = graphPane.AddYAxis("");
+						string strLabel = bLengthResolved ? ("L = " + dLength.ToString("f02") + "м") : "Не удалось вычислить длину!";
+						LineItem lineItem = graphPane.AddCurve(strLabel, signalList, Color.Red, SymbolType.None);
 						
 						graphPane.Legend.FontSpec.Size = 40f;
 						graphPane.Legend.Position = LegendPos.InsideTopRight;
 						graphPane.Legend.FontSpec.IsBold = true;
-						lineItem.YAxisIndex = num6;
-						graphPane.YAxisList[num6].IsVisible = false;
-						lineItem = graphPane.AddCurve("", pointPairList2, Color.Green, SymbolType.None);
-						lineItem = graphPane.AddCurve("", pointPairList3, Color.Green, SymbolType.None);
+						lineItem.YAxisIndex = iYAxisIndex;
+						graphPane.YAxisList[iYAxisIndex].IsVisible = false;
+						lineItem = graphPane.AddCurve("", listMark1, Color.Green, SymbolType.None);
+						lineItem = graphPane.AddCurve("", listMark2, Color.Green, SymbolType.None);
 						masterPane.Add(graphPane);
-						num4++;
+						iSignalIdx++;
 					}
-					Graphics graphics2 = this.CreateGraphics();
+					Graphics graphics = this.CreateGraphics();
 					try
 					{
-						masterPane.SetLayout(graphics2, PaneLayout.SquareRows);
+						masterPane.SetLayout(graphics, PaneLayout.SquareRows);
 					}
 					finally
 					{
-						if (graphics2 != null)
+						if (graphics != null)
 						{
-							((IDisposable)graphics2).Dispose();
+							graphics.Dispose();
 						}
 					}
 				}
@@ -397,53 +392,52 @@ namespace Spectr3NotebookTape
 			}
 			if (this.m_rbtHand.Checked)
 			{
-				array = this.calculateAmplifierSignal(this.m_ardSignal);
-				num = array.Length;
-				num2 = this.findStartIdx(array);
-				PointPairList pointPairList4 = new PointPairList();
-				for (int k = 0; k < num; k++)
+				ardAmplified = this.calculateAmplifierSignal(this.m_ardSignal);
+				iCount = ardAmplified.Length;
+				iStartIdx = this.findStartIdx(ardAmplified);
+				PointPairList signalList = new PointPairList();
+				for (int i = 0; i < iCount; i++)
 				{
-					pointPairList4.Add(((double)this.m_iVelocity * this.m_dDeltaT * (double)(k - num2) / 2.0), array[k]);
+					signalList.Add(this.m_iVelocity * this.m_dDeltaT * (i - iStartIdx) / 2.0, ardAmplified[i]);
 				}
-				graphPane.AddCurve("", pointPairList4, Color.Red, SymbolType.None);
-				graphPane.XAxis.Scale.Min = 0.0 - (double)this.m_iVelocity * this.m_dDeltaT * (double)num2 / 2.0;
-				graphPane.XAxis.Scale.Max = ((double)this.m_numTdEnd.Value * 1.5);
+				graphPane.AddCurve("", signalList, Color.Red, SymbolType.None);
+				graphPane.XAxis.Scale.Min = 0.0 - this.m_iVelocity * this.m_dDeltaT * iStartIdx / 2.0;
+				graphPane.XAxis.Scale.Max = (double)this.m_numTdEnd.Value * 1.5;
 			}
 			else
 			{
 				MathemAnalyzer mathemAnalyzer = new MathemAnalyzer(this.m_ardSignal, this.m_dFreq, this.m_iVelocity);
-				double dLength1;
-				double dLength2;
-				mathemAnalyzer.calculateLength(out dLength1, out dLength2);
-				num2 = mathemAnalyzer.getStartFinalIdx();
-				int stopFinalIdx2 = mathemAnalyzer.getStopFinalIdx();
-				bool flag2 = Math.Abs(mathemAnalyzer.getCorrFinal()) > CORRELATION_TRESHOLD;
-				double doubleLength3 = mathemAnalyzer.getDoubleLength();
-				graphPane.XAxis.Scale.Min = 0.0 - (double)this.m_iVelocity * this.m_dDeltaT * (double)num2 / 2.0;
-				graphPane.XAxis.Scale.Max = (doubleLength3 * 1.5);
-				IEnumerator enumerator = mathemAnalyzer.enumerateFinalSignal();
-				double[] ardSignal2 = Utils.enumeratorToDoubleArray(enumerator);
-				PointPairList pointPairList5 = new PointPairList();
-				this.fillVertLine(ardSignal2, pointPairList5, num2, num2);
-				PointPairList pointPairList6 = new PointPairList();
-				this.fillVertLine(ardSignal2, pointPairList6, stopFinalIdx2, num2);
-				PointPairList pointPairList7 = new PointPairList();
-				num = (int)((double)stopFinalIdx2 * 1.5);
-				if (num > ardSignal2.Length)
+				double dDeviation;
+				double dPseudoCorr;
+				mathemAnalyzer.calculateLength(out dDeviation, out dPseudoCorr);
+				iStartIdx = mathemAnalyzer.getStartFinalIdx();
+				int iStopIdx = mathemAnalyzer.getStopFinalIdx();
+				bool bLengthResolved = Math.Abs(mathemAnalyzer.getCorrFinal()) > CORRELATION_TRESHOLD;
+				double dLength = mathemAnalyzer.getDoubleLength();
+				graphPane.XAxis.Scale.Min = 0.0 - this.m_iVelocity * this.m_dDeltaT * iStartIdx / 2.0;
+				graphPane.XAxis.Scale.Max = dLength * 1.5;
+				double[] ardFinalSignal = Utils.enumeratorToDoubleArray(mathemAnalyzer.enumerateFinalSignal());
+				PointPairList listMark1 = new PointPairList();
+				this.fillVertLine(ardFinalSignal, listMark1, iStartIdx, iStartIdx);
+				PointPairList listMark2 = new PointPairList();
+				this.fillVertLine(ardFinalSignal, listMark2, iStopIdx, iStartIdx);
+				PointPairList signalList = new PointPairList();
+				iCount = (int)(iStopIdx * 1.5);
+				if (iCount > ardFinalSignal.Length)
 				{
-					num = ardSignal2.Length;
+					iCount = ardFinalSignal.Length;
 				}
-				for (int l = 0; l < num; l++)
+				for (int i = 0; i < iCount; i++)
 				{
-					pointPairList7.Add(((double)this.m_iVelocity * this.m_dDeltaT * (double)(l - num2) / 2.0), ardSignal2[l]);
+					signalList.Add(this.m_iVelocity * this.m_dDeltaT * (i - iStartIdx) / 2.0, ardFinalSignal[i]);
 				}
-				string text = flag2 ? ("L = " + doubleLength3.ToString("f02") + "м") : "Не удалось вычислить длину!";
-				graphPane.AddCurve(text, pointPairList7, Color.Red, SymbolType.None);
+				string strLabel = bLengthResolved ? ("L = " + dLength.ToString("f02") + "м") : "Не удалось вычислить длину!";
+				graphPane.AddCurve(strLabel, signalList, Color.Red, SymbolType.None);
 				graphPane.Legend.FontSpec.Size = 10f;
 				graphPane.Legend.Position = LegendPos.InsideTopRight;
 				graphPane.Legend.FontSpec.IsBold = true;
-				graphPane.AddCurve("", pointPairList5, Color.Green, SymbolType.None);
-				graphPane.AddCurve("", pointPairList6, Color.Green, SymbolType.None);
+				graphPane.AddCurve("", listMark1, Color.Green, SymbolType.None);
+				graphPane.AddCurve("", listMark2, Color.Green, SymbolType.None);
 			}
 			zedGraphControl.AxisChange();
 			zedGraphControl.Invalidate();

@@ -219,7 +219,7 @@ namespace Spectr3NotebookTape
                     createFileDirIfNotExist(wavFile);
                     m_ardAverageSignal1 = m_fmAverageInfo.getFirstSignal();
                     m_ardAverageSignal2 = m_fmAverageInfo.getSecondSignal();
-                    m_ardAverageSignal3 = m_fmAverageInfo.getFirdSignal();
+                    m_ardAverageSignal3 = m_fmAverageInfo.getThirdSignal();
                     saveWavFile(wavFile, m_ardAverageSignal1, m_ardAverageSignal2, m_ardAverageSignal3,
                             SIGNAL_LENGTH, 1, m_dFreq, out strSavedFileName);
                     m_bAverageMode = true;
@@ -828,16 +828,16 @@ namespace Spectr3NotebookTape
             if (m_folderBrowserDialog.ShowDialog() == DialogResult.OK)
             {
                 m_strLastFolder = m_folderBrowserDialog.SelectedPath;
-                fillFolderCombo(m_strLastFolder);
+                fillFolderList(m_strLastFolder);
                 m_miCloseFolder.Enabled = true;
             }
         }
 
         /// <summary>
-        /// Заполняем комбо, все загруженные файлы.
+        /// Заполняем список всеми загруженными файлами.
         /// </summary>
         /// <param name="strFolderName">Имя папки с файлами.</param>
-        private void fillFolderCombo(string strFolderName)
+        private void fillFolderList(string strFolderName)
         {
             m_vFolderFiles.Clear();
             m_lbFolder.Items.Clear();
@@ -878,7 +878,7 @@ namespace Spectr3NotebookTape
             {
                 m_lbFolder.Visible = true;
                 m_lbFolder.SelectedIndex = 0;
-                m_cbFolder_SelectedIndexChanged(null, null);
+                m_lbFolder_SelectedIndexChanged(null, null);
             }
 
             for (int i = 0; i < m_arlbHitNums.Length; i++)
@@ -908,7 +908,7 @@ namespace Spectr3NotebookTape
         /// <summary>
         /// При выборе файла из списка - отображаем его.
         /// </summary>
-        private void m_cbFolder_SelectedIndexChanged(object sender, System.EventArgs e)
+        private void m_lbFolder_SelectedIndexChanged(object sender, System.EventArgs e)
         {
             openFile(((FileInfo)m_vFolderFiles[m_lbFolder.SelectedIndex]).FullName);
         }
@@ -976,7 +976,7 @@ namespace Spectr3NotebookTape
             createFilesMenu();
             if (m_lbFolder.Visible)
             {
-                m_lbFolder.SelectedIndexChanged -= new EventHandler(m_cbFolder_SelectedIndexChanged);
+                m_lbFolder.SelectedIndexChanged -= new EventHandler(m_lbFolder_SelectedIndexChanged);
                 int iSelectedIdx = m_lbFolder.SelectedIndex;
                 m_vFolderFiles.RemoveAt(iSelectedIdx);
                 if (m_vFolderFiles.Count == 0)
@@ -985,15 +985,15 @@ namespace Spectr3NotebookTape
                 }
                 else
                 {
-                    fillFolderCombo(m_strLastFolder);
+                    fillFolderList(m_strLastFolder);
                     if (iSelectedIdx > 0)
                     {
                         iSelectedIdx--;
                     }
                     m_lbFolder.SelectedIndex = iSelectedIdx;
-                    m_cbFolder_SelectedIndexChanged(null, null);
+                    m_lbFolder_SelectedIndexChanged(null, null);
                 }
-                m_lbFolder.SelectedIndexChanged += new EventHandler(m_cbFolder_SelectedIndexChanged);
+                m_lbFolder.SelectedIndexChanged += new EventHandler(m_lbFolder_SelectedIndexChanged);
             }
             else
             {
@@ -1065,9 +1065,9 @@ namespace Spectr3NotebookTape
         ///<summary>
         ///показ полного экрана
         ///</summary>
-        private void m_chbStatusVisible_CheckedChanged(object sender, EventArgs e)
+        private void m_chbFullScreen_CheckedChanged(object sender, EventArgs e)
         {
-            if (m_chbStatusVisible.Checked)
+            if (m_chbFullScreen.Checked)
             {
                 m_statusStrip.Visible = false;
                 FormBorderStyle = FormBorderStyle.None;

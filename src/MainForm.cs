@@ -438,8 +438,8 @@ namespace Spectr3NotebookTape
     /// (в старом варианте - устройством сбора данных "Волна-2")
     /// </summary>
     /// <param name="strFileName">Имя читаемого файла</param>
-    /// <param name="arDataCnannel1">Массив данных Канала 1 (первой половины 16 разрядного сэмпла)</param>
-    /// <param name="arDataCnannel2">Массив данных Канала 2 (второй половины 16 разрядного сэмпла)</param>
+    /// <param name="arDataChannel1">Массив данных Канала 1 (первой половины 16 разрядного сэмпла)</param>
+    /// <param name="arDataChannel2">Массив данных Канала 2 (второй половины 16 разрядного сэмпла)</param>
     /// <param name="length">Количество элементов в массиве arData</param>
     /// <param name="iNumOfChannels">Сколько каналов в файле (1 или 2)</param>
     /// <param name="dFreq">Частота дискретизации</param>
@@ -448,14 +448,14 @@ namespace Spectr3NotebookTape
     /// <param name="arDataSignal2">Второй сигнал "сложения/вычитания"</param>
     /// <param name="arDataSignal3">Результат "сложения/вычитания"</param>
     /// <returns>True, если работа с файлом прошла успешно</returns>
-    private bool readWavFile(string strFileName, out double[] arDataCnannel1, out double[] arDataCnannel2, out int length,
+    private bool readWavFile(string strFileName, out double[] arDataChannel1, out double[] arDataChannel2, out int length,
       out int iNumOfChannels, out double dFreq, out string strError,
       out double[] arDataSignal1, out double[] arDataSignal2, out double[] arDataSignal3)
     {
       iNumOfChannels = 0;
       length = 0;
-      arDataCnannel1 = null;
-      arDataCnannel2 = null;
+      arDataChannel1 = null;
+      arDataChannel2 = null;
       arDataSignal1 = null;
       arDataSignal2 = null;
       arDataSignal3 = null;
@@ -608,9 +608,9 @@ namespace Spectr3NotebookTape
           if (iNumOfChannels == 2)
           {
             length = length / 2;
-            arDataCnannel2 = new double[length];
+            arDataChannel2 = new double[length];
           }
-          arDataCnannel1 = new double[length];
+          arDataChannel1 = new double[length];
           try
           {
             // Для каждого сэмпла считываем 2 байта и 
@@ -625,21 +625,21 @@ namespace Spectr3NotebookTape
                 fileStream.Read(arBuffer, 0, 2);
                 if (m_chbInvertSignal.Checked) // Если инвертируем исходный сигнал
                 {
-                  arDataCnannel1[i] = -(double)BitConverter.ToInt16(arBuffer, 0);
+                  arDataChannel1[i] = -(double)BitConverter.ToInt16(arBuffer, 0);
                 }
                 else
                 {
-                  arDataCnannel1[i] = BitConverter.ToInt16(arBuffer, 0);
+                  arDataChannel1[i] = BitConverter.ToInt16(arBuffer, 0);
                 }
 
                 fileStream.Read(arBuffer, 0, 2);
                 if (m_chbInvertSignal.Checked) // Если инвертируем исходный сигнал
                 {
-                  arDataCnannel2[i] = -(double)BitConverter.ToInt16(arBuffer, 0);
+                  arDataChannel2[i] = -(double)BitConverter.ToInt16(arBuffer, 0);
                 }
                 else
                 {
-                  arDataCnannel2[i] = BitConverter.ToInt16(arBuffer, 0);
+                  arDataChannel2[i] = BitConverter.ToInt16(arBuffer, 0);
                 }
               }
             }
@@ -650,11 +650,11 @@ namespace Spectr3NotebookTape
                 fileStream.Read(arBuffer, 0, 2);
                 if (m_chbInvertSignal.Checked) // Если инвертируем исходный сигнал
                 {
-                  arDataCnannel1[i] = -(double)BitConverter.ToInt16(arBuffer, 0);
+                  arDataChannel1[i] = -(double)BitConverter.ToInt16(arBuffer, 0);
                 }
                 else
                 {
-                  arDataCnannel1[i] = BitConverter.ToInt16(arBuffer, 0);
+                  arDataChannel1[i] = BitConverter.ToInt16(arBuffer, 0);
                 }
               }
             }
@@ -846,15 +846,15 @@ namespace Spectr3NotebookTape
     /// Сохраняем сигнал/сигналы в файл*.wav
     /// </summary>
     /// <param name="strFileName">Имя файла для сохранения</param>
-    /// <param name="arDataCnannel1">Отсчеты первого сигнала</param>
-    /// <param name="arDataCnannel2">Отсчеты второго сигнала</param>
+    /// <param name="arDataChannel1">Отсчеты первого сигнала</param>
+    /// <param name="arDataChannel2">Отсчеты второго сигнала</param>
     /// <param name="length">Длина (кол-во отсчетов) должна быть одинаковой у
     /// обоих сигналов</param>
     /// <param name="iNumOfChannels">Количество каналов (сигналов) - 1 или 2</param>
     /// <param name="dFreq">Частота дискретизации</param>
     /// <param name="strError">Серьезные ошибки, срывающие сохранение файла</param>
     /// <returns>true - сохранение успешно</returns>
-    private bool saveWavFile(string strFileName, double[] arDataCnannel1, double[] arDataCnannel2, int length,
+    private bool saveWavFile(string strFileName, double[] arDataChannel1, double[] arDataChannel2, int length,
       int iNumOfChannels, double dFreq, out string strError)
     {
       strError = null;
@@ -910,7 +910,7 @@ namespace Spectr3NotebookTape
           byte[] ardBytes = new byte[2];
           for (int i = 0; i < length; i++)
           {
-            short s = (short)arDataCnannel1[i];
+            short s = (short)arDataChannel1[i];
             ardBytes[0] = (byte)s;
             ardBytes[1] = (byte)(s >> 8);
             fileStream.Write(ardBytes, 0, 2);
@@ -922,11 +922,11 @@ namespace Spectr3NotebookTape
           byte[] ardBytes = new byte[2];
           for (int i = 0; i < length; i++)
           {
-            short s = (short)arDataCnannel1[i];
+            short s = (short)arDataChannel1[i];
             ardBytes[0] = (byte)s;
             ardBytes[1] = (byte)(s >> 8);
             fileStream.Write(ardBytes, 0, 2);
-            s = (short)arDataCnannel2[i];
+            s = (short)arDataChannel2[i];
             ardBytes[0] = (byte)s;
             ardBytes[1] = (byte)(s >> 8);
             fileStream.Write(ardBytes, 0, 2);

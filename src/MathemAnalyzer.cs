@@ -121,7 +121,7 @@ public class MathemAnalyzer
     /// <summary>
     /// Фильтр верхних частот
     /// </summary>
-    private Filter m_filterHiwpass;
+    private Filter m_filterHipass;
 
 
     /// <summary>
@@ -173,7 +173,7 @@ public class MathemAnalyzer
         m_dFreq = dFreq;
 
 	    m_filterLowpass = lowpass;
-	    m_filterHiwpass = hipass;
+	    m_filterHipass = hipass;
 
         m_iVelocity = speed;
     }
@@ -257,7 +257,7 @@ public class MathemAnalyzer
             m_filterLowpass.apply(m_ardFiltered, m_ardSourceArray);
         }
 
-        m_filterHiwpass.apply(m_ardFiltered, m_ardFiltered);
+        m_filterHipass.apply(m_ardFiltered, m_ardFiltered);
     }
 
     private bool isComparedFilteredSignal(double[] arCompared)
@@ -289,11 +289,11 @@ public class MathemAnalyzer
     {
         if (bFromFiltered)
         {
-            m_filterHiwpass.apply(m_ardFiltered, m_ardFiltered);
+            m_filterHipass.apply(m_ardFiltered, m_ardFiltered);
         }
         else
         {
-            m_filterHiwpass.apply(m_ardFiltered, m_ardSourceArray);
+            m_filterHipass.apply(m_ardFiltered, m_ardSourceArray);
         }
     }
 
@@ -304,7 +304,7 @@ public class MathemAnalyzer
 
     private void applyHipassFilter()
     {
-        m_filterHiwpass.apply(m_ardFiltered, m_ardSourceArray);
+        m_filterHipass.apply(m_ardFiltered, m_ardSourceArray);
     }
 
     private int findNextMax(double[] ardData, int iStartIdx, double dThreshold)
@@ -1258,7 +1258,7 @@ public class MathemAnalyzer
         }
 
         m_filterLowpass.apply(ardSignal, ardSignal);
-        m_filterHiwpass.apply(ardSignal, ardSignal);
+        m_filterHipass.apply(ardSignal, ardSignal);
 
         MathUtils.integrateSignal(ardSignal, m_ardCalcArray, 1.0 / m_dFreq);
 

@@ -1,7 +1,7 @@
 using LibUsbDotNet;
 using LibUsbDotNet.Main;
 
-internal class USBSerialReader : ISeralReader
+internal class USBSerialReader : ISerialReader
 {
 
 	private UsbEndpointReader m_reader;

@@ -523,10 +523,10 @@ namespace Spectr3NotebookTape.Tests
         {
             using (TestForm t = new TestForm())
             {
-                t.Get<CheckBox>("m_chbStatusVisible").Checked = true;
+                t.Get<CheckBox>("m_chbFullScreen").Checked = true;
                 Assert.False(t.Get<StatusStrip>("m_statusStrip").Visible);
                 Assert.Equal(FormBorderStyle.None, t.Form.FormBorderStyle);
-                t.Get<CheckBox>("m_chbStatusVisible").Checked = false;
+                t.Get<CheckBox>("m_chbFullScreen").Checked = false;
                 Assert.True(t.Get<StatusStrip>("m_statusStrip").Visible);
 
                 Assert.Equal("О программе", TestForm.AnswerModal(() => t.Call("m_miAbout_Click", null, EventArgs.Empty), DialogResult.OK));

@@ -160,7 +160,7 @@ namespace Spectr3NotebookTape.Tests
             public void close() { }
         }
 
-        private class FakeReader : ISeralReader
+        private class FakeReader : ISerialReader
         {
             public int m_iResult;
             public byte m_bAnswer;
