@@ -75,7 +75,7 @@ namespace Spectr3NotebookTape
 		{
 			if (this.m_rbtFlank.Checked)
 			{
-				this.notifyObservers(new ModeWorkArg(17, null));
+				this.notifyObservers(new ModeWorkArg(ModeWorkArg.MODE_FLANK_EVENT, null));
 				if (this.m_rbtHand.Checked && !this.m_rbtSpectr.Checked)
 				{
 					this.repaintFlankAmplifierSignal();
@@ -215,18 +215,18 @@ namespace Spectr3NotebookTape
 		{
 			if (this.m_rbtSensor.Checked)
 			{
-				this.notifyObservers(new ModeWorkArg(15, null));
+				this.notifyObservers(new ModeWorkArg(ModeWorkArg.MODE_SENSOR_EVENT, null));
 			}
 		}
 		private void m_chbAverage_CheckedChanged(object sender, EventArgs e)
 		{
-			int i = this.m_bAverageMode ? 18 : 19;
-			this.notifyObservers(new ModeWorkArg(i, null));
+			int nMode = this.m_bAverageMode ? ModeWorkArg.MODE_AVERAGE_CHECKED : ModeWorkArg.MODE_AVERAGE_UNCHECKED;
+			this.notifyObservers(new ModeWorkArg(nMode, null));
 		}
 		private void m_chbAllGraph_CheckedChanged(object sender, EventArgs e)
 		{
-			int state = ((CheckBox)sender).Checked ? 20 : 21;
-			this.notifyObservers(new ModeWorkArg(state, null));
+			int nMode = ((CheckBox)sender).Checked ? ModeWorkArg.MODE_ALL_GRAPH_CHECKED : ModeWorkArg.MODE_ALL_GRAPH_UNCHECKED;
+			this.notifyObservers(new ModeWorkArg(nMode, null));
 		}
 		private PaneBase formReportGraph()
 		{

@@ -61,11 +61,11 @@ namespace Spectr3NotebookTape
         {
             if (m_rbtHand.Checked)
             {
-                notifyObservers(1);
+                notifyObservers(ModeWorkArg.MODE_HAND_EVENT);
             }
             else
             {
-                notifyObservers(2);
+                notifyObservers(ModeWorkArg.MODE_AUTO_EVENT);
             }
         }
 
@@ -487,11 +487,11 @@ namespace Spectr3NotebookTape
 		    }
 			if (m_rbtHand.Checked)
 			{
-				changeModeWork(1, null);
+				changeModeWork(ModeWorkArg.MODE_HAND_EVENT, null);
 			}
 			else
 			{
-				changeModeWork(2, null);
+				changeModeWork(ModeWorkArg.MODE_AUTO_EVENT, null);
 			}			
 		}
 
@@ -533,11 +533,11 @@ namespace Spectr3NotebookTape
         {
             if (m_chbFiltrHipass.Checked)
             {
-                changeModeWork(10, null);
+                changeModeWork(ModeWorkArg.MODE_HIPASS_PRESSED, null);
             }
             else
             {
-                changeModeWork(11, null);
+                changeModeWork(ModeWorkArg.MODE_HIPASS_UNPRESSED, null);
             }
         }
 
@@ -561,11 +561,11 @@ namespace Spectr3NotebookTape
 
             if (m_chbExpKoef.Checked)
             {
-                changeModeWork(3, null);
+                changeModeWork(ModeWorkArg.MODE_EXP_COEF_PRESSED, null);
             }
             else
             {
-                changeModeWork(4, null);
+                changeModeWork(ModeWorkArg.MODE_EXP_COEF_UNPRESSED, null);
             }
         }
 
@@ -789,7 +789,7 @@ namespace Spectr3NotebookTape
                     repaintFlankAmplifierSignal();
                 }
             }
-            changeModeWork(5, null);
+            changeModeWork(ModeWorkArg.MODE_MA_CHANGED, null);
         }
 
         /// <summary>
@@ -941,7 +941,7 @@ namespace Spectr3NotebookTape
         private void m_rbtHummer_CheckedChanged(object sender, EventArgs e)
         {
             if(m_rbtHummer.Checked)
-                changeModeWork(16, null);
+                changeModeWork(ModeWorkArg.MODE_HUMMER_EVENT, null);
         }
         
         /// <summary>
@@ -1041,15 +1041,15 @@ namespace Spectr3NotebookTape
         private void m_rbtNoUse_CheckedChanged(object sender, EventArgs e)
         {
             if (m_rbtNoUse.Checked)
-                notifyObservers(new ModeWorkArg(14, null));
+                notifyObservers(new ModeWorkArg(ModeWorkArg.MODE_NO_SENSOR_EVENT, null));
         }
 
         private void m_rbtSpectr_CheckedChanged(object sender, EventArgs e)
         {
             if (m_rbtSpectr.Checked)
-                changeModeWork(12, null);
+                changeModeWork(ModeWorkArg.MODE_SPECTR_EVENT, null);
             else
-                changeModeWork(13, null);
+                changeModeWork(ModeWorkArg.MODE_SIGNAL_EVENT, null);
         }
 
         /// <summary>

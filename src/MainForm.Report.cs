@@ -291,9 +291,9 @@ namespace Spectr3NotebookTape
         {
             int nMode;
             if (m_chbIntegrator.Checked)
-                nMode = 6;
+                nMode = ModeWorkArg.INTEGRATOR_PRESSED;
             else
-                nMode = 7;
+                nMode = ModeWorkArg.INTEGRATOR_UNPRESSED;
             notifyObservers(new ModeWorkArg(nMode, null));
         }
 
@@ -301,9 +301,9 @@ namespace Spectr3NotebookTape
         {
             int nMode;
             if (m_chbFiltrLowpass.Checked)
-                nMode = 8;
+                nMode = ModeWorkArg.MODE_LOWPASS_PRESSED;
             else
-                nMode = 9;
+                nMode = ModeWorkArg.MODE_LOWPASS_UNPRESSED;
             notifyObservers(new ModeWorkArg(nMode, null));
         }
     }

@@ -31,7 +31,7 @@ namespace Spectr3NotebookTape
     private double m_dDeltaT = 21.33333333333333e-6;
 
     //частота дискретизации АЦП
-    private double m_dFreq = 46875.0;
+    private double m_dFreq = FREQ;
 
     private FixedStringList m_vEarlierFilesOpened = new FixedStringList(10);
 
@@ -740,14 +740,14 @@ namespace Spectr3NotebookTape
         }
         else
         {
-          double dave, skewness;
+          double dDeviation, dPseudoCorr;
           if ((m_chbAllGraph.Checked) && (m_bAverageMode))
           { // Если графиков несколько
               m_arThreeMathAnalyzer[0] = new MathemAnalyzer(m_ardAverageSignal1, m_dFreq, m_iVelocity);
               m_arThreeMathAnalyzer[1] = new MathemAnalyzer(m_ardAverageSignal2, m_dFreq, m_iVelocity);
               m_arThreeMathAnalyzer[2] = new MathemAnalyzer(m_ardAverageSignal3, m_dFreq, m_iVelocity);
               foreach (MathemAnalyzer mathAnalyzer in m_arThreeMathAnalyzer) {
-                mathAnalyzer.calculateLength(out dave, out skewness);
+                mathAnalyzer.calculateLength(out dDeviation, out dPseudoCorr);
               }
           }
           else
@@ -757,11 +757,11 @@ namespace Spectr3NotebookTape
             m_arThreeMathAnalyzer[2] = null;
 
             m_mathAnalyzer = new MathemAnalyzer(m_ardSignal, m_dFreq, m_iVelocity);
-            m_mathAnalyzer.calculateLength(out dave, out skewness);
+            m_mathAnalyzer.calculateLength(out dDeviation, out dPseudoCorr);
             this.Text = "Спектр-3";
             if (m_bDebug)
             {
-              this.Text += ": " + m_mathAnalyzer.getCorrFinal().ToString("F02") + " ; " + skewness.ToString("F04");
+              this.Text += ": " + m_mathAnalyzer.getCorrFinal().ToString("F02") + " ; " + dPseudoCorr.ToString("F04");
         
             }
             m_iStartIdx = m_mathAnalyzer.getStartFinalIdx();
@@ -772,7 +772,7 @@ namespace Spectr3NotebookTape
       }
       else // иначе - в режиме "ручной строб"
       {
-        m_iStopIdx = 2047;
+        m_iStopIdx = SIGNAL_LENGTH - 1;
         setParamsEnabled(true);
         notifyObservers(new ModeWorkArg(ModeWorkEvent.START_HAND_MODE, null));
         if (m_rbtFlank.Checked && !m_rbtSpectr.Checked)

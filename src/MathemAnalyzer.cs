@@ -842,10 +842,10 @@ public class MathemAnalyzer
         return (int)(m_dFinalMa * 1000);
     }
 
-    public double calculateLength(out double dDEVIATION, out double dPseudoCORR)
+    public double calculateLength(out double dDeviation, out double dPseudoCorr)
     {
-        dDEVIATION = 0;
-        dPseudoCORR = 0;
+        dDeviation = 0;
+        dPseudoCorr = 0;
         
         CorrelationResult result = new CorrelationResult();
         double dLength = 0;
@@ -872,7 +872,7 @@ public class MathemAnalyzer
             arMaximums = findMaximums();
             arMinimums = findMinimums();
 
-            double dAverageSpectrum = calcDifference(arMaximums, out dDEVIATION);
+            double dAverageSpectrum = calcDifference(arMaximums, out dDeviation);
             int iFinalDuration = calcDuration(iInitialTd);
 
             double dTdEnd = (2457.6/dAverageSpectrum) + iInitialTd + iFinalDuration;
@@ -904,7 +904,7 @@ public class MathemAnalyzer
                 arMaximums = findMaximums();
                 arMinimums = findMinimums();
 
-                calcDifference(arMaximums, out dDEVIATION);
+                calcDifference(arMaximums, out dDeviation);
 
                 dTmp = dPrevMaxMin;
                 dPrevMaxMin = calculateMaxMin(arMaximums, arMinimums);
@@ -924,7 +924,7 @@ public class MathemAnalyzer
             //Рассчет СКЗ
             arMaximums = findFinalMaximums(arMaximums, dAverageSpectrum);
 
-            dAverageSpectrum = calcDifference(arMaximums, out dDEVIATION);
+            dAverageSpectrum = calcDifference(arMaximums, out dDeviation);
 
             dLength = freqToLength(m_iVelocity, dAverageSpectrum);
 
@@ -967,7 +967,7 @@ public class MathemAnalyzer
             {
                 dLength = calculateLength(ardTestCorr1, iOffset1, dLength, iFinalDuration, result, out iMaxIdx);
                 m_dCorrFinal = ardTestCorr1[iMaxIdx];
-                dPseudoCORR = ardTestCorr0[iOffset2 + iMaxIdx - iOffset1];
+                dPseudoCorr = ardTestCorr0[iOffset2 + iMaxIdx - iOffset1];
             }
             catch (IndexOutOfRangeException e)
             {
@@ -983,7 +983,7 @@ public class MathemAnalyzer
             int td = 0;
             int td2;
 
-            double dAverageSpectrum = calcDifference(arMaximums, out dDEVIATION);
+            double dAverageSpectrum = calcDifference(arMaximums, out dDeviation);
             int iFinalDuration = calcDuration(td);
 
             dLength = freqToLength(m_iVelocity, dAverageSpectrum);
@@ -1014,7 +1014,7 @@ public class MathemAnalyzer
             {
                 dLength = calculateLength(ardTestCorr, iOffset3, dLength, iFinalDuration, result, out td2);
                 m_dCorrFinal = ardTestCorr[td2];
-                dPseudoCORR = ardTestCorr2[iOffset3 + td2 - iOffset3];
+                dPseudoCorr = ardTestCorr2[iOffset3 + td2 - iOffset3];
             }
             catch (IndexOutOfRangeException e)
             {

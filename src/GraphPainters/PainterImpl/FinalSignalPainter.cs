@@ -42,8 +42,8 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
             double[] arSource = Utils.enumeratorToDoubleArray(dataHelper.getChannel1Data());
             m_mathAnalyzer = new MathemAnalyzer(arSource, m_dSampleRate, m_iVelocity);
 
-            double rdAverage, rdStdDev;
-            m_mathAnalyzer.calculateLength(out rdAverage, out rdStdDev);
+            double dDeviation, dPseudoCorr;
+            m_mathAnalyzer.calculateLength(out dDeviation, out dPseudoCorr);
 
             bool isLengthResolved = m_mathAnalyzer.isLengthResolved();
             double dLengthAsDouble = m_mathAnalyzer.getDoubleLength();
@@ -61,8 +61,7 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
             fillVertLine(arFinalSignal, pointListStop, m_iStopIdx, m_iStartIdx);
             PointPairList ppl = new PointPairList();
 
-            int iSourceIdx = m_iStopIdx;
-            int iEnd = (int)(iSourceIdx * 1.5);
+            int iEnd = (int)(m_iStopIdx * 1.5);
             if (iEnd > arFinalSignal.Length)
             {
                 iEnd = arFinalSignal.Length;
@@ -267,36 +266,36 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
             reportGraph.Border = new Border(false, Color.White, 1.0f);
 
             int iEnd = 0;
-            int iSourcePeakIdx = 0;
+            int iStartIdx = 0;
             MathemAnalyzer reportMath = new MathemAnalyzer(Utils.enumeratorToDoubleArray(m_dataHelper.getChannel1Data()),
                                                            m_dSampleRate, m_iVelocity);
 
-            double rdAverage, rdStdDev;
-            reportMath.calculateLength(out rdAverage, out rdStdDev);
+            double dDeviation, dPseudoCorr;
+            reportMath.calculateLength(out dDeviation, out dPseudoCorr);
 
             // Определяем начало и конец искомого участка
-            iSourcePeakIdx = reportMath.getStartFinalIdx();
-            int iStartIdx = reportMath.getStopFinalIdx();
+            iStartIdx = reportMath.getStartFinalIdx();
+            int iStopIdx = reportMath.getStopFinalIdx();
             bool isLengthResolved = reportMath.isLengthResolved();
             double dLengthAsDouble = reportMath.getDoubleLength();
 
             // Настраиваем значения осей, чтобы все было видно
             // Пики могут быть смещены
-            reportGraph.XAxis.Scale.Min = -m_iVelocity * (1d / m_dSampleRate) * (iSourcePeakIdx) / 2d;
-            reportGraph.XAxis.Scale.Max = dLengthAsDouble * 1.5d; ;
+            reportGraph.XAxis.Scale.Min = -m_iVelocity * (1d / m_dSampleRate) * (iStartIdx) / 2d;
+            reportGraph.XAxis.Scale.Max = dLengthAsDouble * 1.5d;
             IEnumerator iter = reportMath.enumerateFinalSignal();
             double[] arFinalSignal = Utils.enumeratorToDoubleArray(iter);
             reportGraph.YAxis.Scale.Min = MathUtils.findMin(arFinalSignal);
             reportGraph.YAxis.Scale.Max = MathUtils.findMax(arFinalSignal);
 
             PointPairList startList = new PointPairList();
-            fillVertLine(arFinalSignal, startList, iSourcePeakIdx, iSourcePeakIdx);
+            fillVertLine(arFinalSignal, startList, iStartIdx, iStartIdx);
 
             PointPairList stopList = new PointPairList();
-            fillVertLine(arFinalSignal, stopList, iStartIdx, iSourcePeakIdx);
+            fillVertLine(arFinalSignal, stopList, iStopIdx, iStartIdx);
 
             PointPairList reportPPL = new PointPairList();
-            iEnd = (int)(iStartIdx * 1.5d);
+            iEnd = (int)(iStopIdx * 1.5d);
             if (iEnd > arFinalSignal.Length)
             {
                 iEnd = arFinalSignal.Length;
@@ -304,7 +303,7 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
 
             for (int i = 0; i < iEnd; i++)
             {
-                reportPPL.Add(m_iVelocity * (1d / m_dSampleRate) * (i - iSourcePeakIdx) / 2d, arFinalSignal[i]);
+                reportPPL.Add(m_iVelocity * (1d / m_dSampleRate) * (i - iStartIdx) / 2d, arFinalSignal[i]);
             }
 
             // Создаем графическое представление с минимальными украшательствами
@@ -320,7 +319,7 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
             LineItem lineItem = reportGraph.AddCurve("", startList, Color.Green, SymbolType.None);
             lineItem = reportGraph.AddCurve("", stopList, Color.Green, SymbolType.None);
 
-            drawAxis(iSourcePeakIdx, iEnd, reportGraph, reportGraph.XAxis.Scale.Min, reportGraph.YAxis.Scale.Max);
+            drawAxis(iStartIdx, iEnd, reportGraph, reportGraph.XAxis.Scale.Min, reportGraph.YAxis.Scale.Max);
 
             reportControl.AxisChange();
             reportControl.Invalidate();
@@ -357,8 +356,8 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
             double[] arSource = Utils.enumeratorToDoubleArray(m_dataHelper.getChannel1Data());
             m_mathAnalyzer = new MathemAnalyzer(arSource, m_dSampleRate, m_iVelocity);
 
-            double average, stdDev;
-            m_mathAnalyzer.calculateLength(out average, out stdDev);
+            double dDeviation, dPseudoCorr;
+            m_mathAnalyzer.calculateLength(out dDeviation, out dPseudoCorr);
 
             double[] arData = Utils.enumeratorToDoubleArray(m_mathAnalyzer.enumerateFinalSpectr());
             double[] arDataX = new double[arData.Length];
@@ -372,7 +371,7 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
 
             for (int i = 0; i < iMaxFreqCount; i++)
             {
-                arDataX[i] = m_dSampleRate / 2048d * i;
+                arDataX[i] = m_dSampleRate / SIGNAL_LENGTH * i;
                 arDataY[i] = arData[i];
             }
 

@@ -33,8 +33,8 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
             }
 
             m_mathAnalyzer = new MathemAnalyzer(Utils.enumeratorToDoubleArray(iterCh1), m_dSampleRate, m_iVelocity);
-            double rdAverage, rdStdDev;
-            m_mathAnalyzer.calculateLength(out rdAverage, out rdStdDev);
+            double dDeviation, dPseudoCorr;
+            m_mathAnalyzer.calculateLength(out dDeviation, out dPseudoCorr);
 
             double[] arSpectr = Utils.enumeratorToDoubleArray(m_mathAnalyzer.enumerateFinalSpectr());
             int iMaxFreqCount = MathUtils.freqToCount(GRAPH_FINAL_SPECTR_FREQ_MAX, SIGNAL_LENGTH, m_dSampleRate) + 1;
@@ -47,7 +47,7 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
             double[] arDataY = new double[iMaxFreqCount];
             for (int i = 0; i < iMaxFreqCount; i++)
             {
-                arDataX[i] = m_dSampleRate / 2048d * i;
+                arDataX[i] = m_dSampleRate / SIGNAL_LENGTH * i;
                 arDataY[i] = arSpectr[i];
             }
 

@@ -228,23 +228,23 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
                 true, m_dSampleRate, m_iVelocity, m_iTrackBar, m_iTdEnd);
 
             int nPoints = signal.Length;
-            int nTdEnd = findStartIdx(signal, true);
+            int nStartIdx = findStartIdx(signal, true);
 
             PointPairList list = new PointPairList();
             for (int i = 0; i < nPoints; i++)
             {
-                list.Add((m_iVelocity * (1 / m_dSampleRate) * (double)(i - nTdEnd)) / 2, signal[i]);
+                list.Add((m_iVelocity * (1 / m_dSampleRate) * (double)(i - nStartIdx)) / 2, signal[i]);
             }
 
             gpReport.AddCurve("", list, Color.Red,
                 SymbolType.None);
-            gpReport.XAxis.Scale.Min = 0.0 - (m_iVelocity*(1.0 / m_dSampleRate)* nTdEnd)/2;
+            gpReport.XAxis.Scale.Min = 0.0 - (m_iVelocity*(1.0 / m_dSampleRate)* nStartIdx)/2;
             gpReport.XAxis.Scale.Max = m_iTdEnd * 1.5;
 
             gpReport.YAxis.Scale.Min = MathUtils.findMin(signal);
             gpReport.YAxis.Scale.Max = MathUtils.findMax(signal);
 
-            drawAxis(nTdEnd, nPoints, gpReport, gpReport.XAxis.Scale.Min, gpReport.YAxis.Scale.Max);
+            drawAxis(nStartIdx, nPoints, gpReport, gpReport.XAxis.Scale.Min, gpReport.YAxis.Scale.Max);
 
             zgReport.AxisChange();
             zgReport.Invalidate();
@@ -293,7 +293,7 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
 
             for (int i = 0; i < nStopPoint; i++)
             {
-                resampledX[i] = m_dSampleRate / 2048 * i;
+                resampledX[i] = m_dSampleRate / SIGNAL_LENGTH * i;
                 resampledY[i] = spectr[i];
             }
 

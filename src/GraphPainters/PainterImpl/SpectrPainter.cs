@@ -41,7 +41,7 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
 
           for (int i = 0; i < arSpectr.Length; i++)
           {
-            ardIndex[i] = m_dSampleRate / 2048f * i;
+            ardIndex[i] = m_dSampleRate / SIGNAL_LENGTH * i;
             ardSpectr[i] = arSpectr[i];
           }
 
@@ -216,15 +216,15 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
       double[] arSpectr = calculateAmplifierSpectr(Utils.enumeratorToDoubleArray(m_dataHelper.getChannel1Data()), m_dataHelper.isExpKoef(), m_dataHelper.isFiltrLowpass(), m_dataHelper.isFiltrHipass());
       double[] ardIndex = new double[arSpectr.Length];
       double[] ardSpectr = new double[arSpectr.Length];
-      int iCenter = MathUtils.freqToCount(GRAPH_FINAL_SPECTR_FREQ_MAX, SIGNAL_LENGTH, m_dSampleRate) + 1;
-      if (iCenter > arSpectr.Length)
+      int iMaxFreqCount = MathUtils.freqToCount(GRAPH_FINAL_SPECTR_FREQ_MAX, SIGNAL_LENGTH, m_dSampleRate) + 1;
+      if (iMaxFreqCount > arSpectr.Length)
       {
-        iCenter = arSpectr.Length;
+        iMaxFreqCount = arSpectr.Length;
       }
       
-      for (int i = 0; i < iCenter; i++)
+      for (int i = 0; i < iMaxFreqCount; i++)
       {
-        ardIndex[i] = m_dSampleRate / 2048f * i;
+        ardIndex[i] = m_dSampleRate / SIGNAL_LENGTH * i;
         ardSpectr[i] = arSpectr[i];
       }
       

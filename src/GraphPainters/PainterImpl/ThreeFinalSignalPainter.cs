@@ -100,12 +100,11 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
 
                 int iSignalIdx = 1;
 
-                double[] arSignal;
                 foreach (MathemAnalyzer analyzer in m_arrMathAnalyzers)
                 {
                     //Аппроксимируем длину
-                    double dTmpTdBegin, dTmpTdEnd;
-                    analyzer.calculateLength(out dTmpTdBegin, out dTmpTdEnd);
+                    double dDeviation, dPseudoCorr;
+                    analyzer.calculateLength(out dDeviation, out dPseudoCorr);
                 }
 
                 double dMaxLength = 0.0d, dTmpLength;
@@ -126,11 +125,8 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
                         Utils.enumeratorToDoubleArray(m_arrMathAnalyzers[1].enumerateFinalSignal()),
                         Utils.enumeratorToDoubleArray(m_arrMathAnalyzers[2].enumerateFinalSignal()) };
 
-                foreach (double[] average in arrFinalSignals)
+                foreach (double[] arSignal in arrFinalSignals)
                 {
-                    arSignal = average;
-                    
-
                     bool bLengthResolved = m_arrMathAnalyzers[iSignalIdx - 1].isLengthResolved();
                     double dLength = m_arrMathAnalyzers[iSignalIdx - 1].getDoubleLength();
 

@@ -42,11 +42,11 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
                             };
                 foreach (MathemAnalyzer mathemAnalyzer in mathemAnalyzers)
                 {
-                    double begin, end;
-                    mathemAnalyzer.calculateLength(out begin, out end);
+                    double dDeviation, dPseudoCorr;
+                    mathemAnalyzer.calculateLength(out dDeviation, out dPseudoCorr);
                 }
                 double[][]
-                    arrayDouble =
+                    arrFinalSpectrs =
                         new double[][]
                             {
                                 Utils.enumeratorToDoubleArray(mathemAnalyzers[0].enumerateFinalSpectr()),
@@ -54,13 +54,13 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
                                 Utils.enumeratorToDoubleArray(mathemAnalyzers[2].enumerateFinalSpectr())
                             };
                 int iCount = 1;
-                foreach (double[] arSignal in arrayDouble)
+                foreach (double[] arSignal in arrFinalSpectrs)
                 {
                     double[] x = new double[arSignal.Length];
                     double[] y = new double[arSignal.Length];
                     for (int i = 0; i < 132; i++)
                     {
-                        x[i] = m_dSampleRate / 2048 * i;
+                        x[i] = m_dSampleRate / SIGNAL_LENGTH * i;
                         y[i] = arSignal[i];
                     }
                     GraphPane spectrPane = new GraphPane();
@@ -81,7 +81,7 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
                     spectrPane.XAxis.MajorGrid.IsVisible = true;
                     spectrPane.XAxis.MinorGrid.IsVisible = true;
                     spectrPane.XAxis.Scale.Min = 0;
-                    spectrPane.XAxis.Scale.Max = 3000;
+                    spectrPane.XAxis.Scale.Max = GRAPH_FINAL_SPECTR_FREQ_MAX;
                     spectrPane.YAxis.MajorTic.IsOpposite = false;
                     spectrPane.YAxis.MinorTic.IsOpposite = false;
                     spectrPane.YAxis.MajorGrid.IsZeroLine = true;

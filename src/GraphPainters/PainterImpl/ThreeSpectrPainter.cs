@@ -33,14 +33,14 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
                 double[] ardSignal2 = Utils.enumeratorToDoubleArray(dataHelper.getAverageSignal2());
                 double[] ardSignal3 = Utils.enumeratorToDoubleArray(dataHelper.getAverageSignal3());
                 double[][] arrArdSignal = { ardSignal1, ardSignal2, ardSignal3 };
-                int num = 1;
+                int iSignalIdx = 1;
                 foreach (double[] ardSignal in arrArdSignal) {
-                    double[] ardAverageSignal = calculateAmplifierSpectr(ardSignal, m_dataHelper.isExpKoef(), m_dataHelper.isFiltrLowpass(), m_dataHelper.isFiltrHipass());
-                    double[] arDividedSignal = new double[ardAverageSignal.Length];
-                    double[] arEndSignal = new double[ardAverageSignal.Length];
-                    for (int i = 0; i < ardAverageSignal.Length; ++i) {
-                        arDividedSignal[i] = m_dSampleRate / 2048 * i;
-                        arEndSignal[i] = ardAverageSignal[i];
+                    double[] arSpectr = calculateAmplifierSpectr(ardSignal, m_dataHelper.isExpKoef(), m_dataHelper.isFiltrLowpass(), m_dataHelper.isFiltrHipass());
+                    double[] ardIndex = new double[arSpectr.Length];
+                    double[] ardSpectr = new double[arSpectr.Length];
+                    for (int i = 0; i < arSpectr.Length; ++i) {
+                        ardIndex[i] = m_dSampleRate / SIGNAL_LENGTH * i;
+                        ardSpectr[i] = arSpectr[i];
                     }
                     GraphPane pane = new GraphPane();
                     setGraphFontSize(pane, 10);
@@ -49,10 +49,10 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
                     pane.YAxis.Title.Text = "Спектр";
                     pane.YAxisList.Clear();
 
-                    BarItem curve = pane.AddBar("", arDividedSignal, arEndSignal, Color.Red);
+                    BarItem curve = pane.AddBar("", ardIndex, ardSpectr, Color.Red);
                     curve.Bar.Fill = new Fill(Color.Red);
                     curve.Bar.Border.Color = Color.Red;
-                    int yAxisIndex = pane.AddYAxis("Сигнал " + num);
+                    int yAxisIndex = pane.AddYAxis("Сигнал " + iSignalIdx);
                     pane.YAxis.Title.FontSpec.Size = 20.0f;
                     curve.YAxisIndex = yAxisIndex;
                     pane.YAxisList[yAxisIndex].Title.FontSpec.FontColor = Color.Red;
@@ -72,7 +72,7 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
                     pane.Chart.Fill = fControlWhite;
                     pane.Fill = fControl;
                     panes.Add(pane);
-                    ++num;
+                    ++iSignalIdx;
                 }
 
                 Graphics g = dataHelper.getGraphics();
