@@ -22,7 +22,7 @@ public class FFT
 
     for (int i = 0; i < n; i++)
     {
-      cos[i] = (double)Math.Cos((double)i * 2 * Math.PI / n);
+      cos[i] = Math.Cos(i * 2 * Math.PI / n);
     }
 
     return cos;
@@ -46,7 +46,7 @@ public class FFT
 
     for (int i = 0; i < n; i++)
     {
-      sin[i] = (double)Math.Sin((double)i * 2 * Math.PI / n);
+      sin[i] = Math.Sin(i * 2 * Math.PI / n);
     }
 
     return sin;
@@ -82,8 +82,8 @@ public class FFT
       {
         double theta = (i * h * 360f / n) / 180d * Math.PI;
 
-        sample += ((double)cos[h] * (float)Math.Cos(theta));
-        sample += ((double)sin[h] * (float)Math.Sin(theta));
+        sample += (cos[h] * (float)Math.Cos(theta));
+        sample += (sin[h] * (float)Math.Sin(theta));
       }
       signal[i] = sample;
     }
@@ -115,7 +115,7 @@ public class FFT
 
     for (int i = 0; i < n; i++)
     {
-      hann[i] = 0.5 - 0.5 * Math.Cos((double)i * 2 * Math.PI / n);
+      hann[i] = 0.5 - 0.5 * Math.Cos(i * 2 * Math.PI / n);
     }
 
     normalizeWindow(hann);
@@ -131,8 +131,8 @@ public class FFT
 
     for (int i = 0; i < n; i++)
     {
-      blackman[i] = 0.42 - 0.5 * Math.Cos((double)i * 2 * Math.PI / n)
-          + 0.08 * Math.Cos((double)i * 4 * Math.PI / n);
+      blackman[i] = 0.42 - 0.5 * Math.Cos(i * 2 * Math.PI / n)
+          + 0.08 * Math.Cos(i * 4 * Math.PI / n);
     }
 
     normalizeWindow(blackman);

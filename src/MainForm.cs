@@ -311,7 +311,7 @@ namespace Spectr3NotebookTape
           if (readTxtFile(strFileName, m_ardSignal, m_iSignalSize, out strError))
           {
             m_bAverageMode = false;
-            notifyObservers(new ModeWorkArg(ModeWorkEvent.OPEN_STEEL_LINE, null));
+            notifyObservers(new ModeWorkArg(ModeWorkEvent.OPEN_SIGNAL_FILE, null));
 
             // Для формата TXT используем значения периода дискретизации и частоты процессора замера
             m_dDeltaT = DELTA_T;
@@ -352,7 +352,7 @@ namespace Spectr3NotebookTape
             else
             {
               m_bAverageMode = false;
-              openEvent = ModeWorkEvent.OPEN_STEEL_LINE;
+              openEvent = ModeWorkEvent.OPEN_SIGNAL_FILE;
             }
             notifyObservers(new ModeWorkArg(openEvent, null));
             fireOpenFile(strFileName);
@@ -1122,8 +1122,8 @@ namespace Spectr3NotebookTape
         for (double d = 0; d < ardSignal[iIdx]; d += 0.005)
         {
           pointList.Add(
-            (((double)m_iVelocity) * m_dDeltaT * (double)((int)(iIdx - iOffset)) / 2.0)
-            , (double)d);
+            (m_iVelocity * m_dDeltaT * (iIdx - iOffset) / 2.0)
+            , d);
         }
       }
       else
@@ -1131,8 +1131,8 @@ namespace Spectr3NotebookTape
         for (double d = 0; d > ardSignal[iIdx]; d -= 0.005)
         {
           pointList.Add(
-            (((double)m_iVelocity) * m_dDeltaT * (double)(iIdx - iOffset) / 2.0)
-            , (double)d);
+            (m_iVelocity * m_dDeltaT * (iIdx - iOffset) / 2.0)
+            , d);
         }
       }
     }

@@ -10,7 +10,7 @@ namespace Spectr3NotebookTape
         START_HAND_MODE = 1,
         START_AUTO_MODE = 2,
         OPEN_AVERAGE_FILE = 18,
-        OPEN_STEEL_LINE = 19
+        OPEN_SIGNAL_FILE = 19
     }
 
     /// <summary>

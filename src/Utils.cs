@@ -31,7 +31,7 @@ public class Utils
     double dExtcs = 0;
 
     if (bExpKoef)
-      dExtcs = (double)iTrackBar * 0.001;
+      dExtcs = iTrackBar * 0.001;
 
     analizer.multiplyExpMa(MathUtils.lengthToCount(0, iVelocity, dSampleRate), MathUtils.lengthToCount(iTdEnd, iVelocity, dSampleRate), dExtcs);
 

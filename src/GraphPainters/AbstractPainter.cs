@@ -180,7 +180,7 @@ namespace Spectr3NotebookTape.GraphPainters
 
             for (int i = 0; i < iSignalLength; i++) {
                 dotsList.Add(
-                    ((double)m_iVelocity * ((double)1 / m_dSampleRate)) * ((double)i - iStartIdx) / 2,
+                    (m_iVelocity * (1.0 / m_dSampleRate)) * (i - iStartIdx) / 2,
                     0);
             }
 

@@ -55,10 +55,10 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
                     m_iStartIdx=findStartIdx(signalAmplify,dataHelper.isIntegrator());
                     for (int i = 0; i < nPoints; i++)
                     {
-                        sizeList.Add((m_iVelocity*(1/m_dSampleRate)*(double) (i - m_iStartIdx))/2, signalAmplify[i]);
+                        sizeList.Add((m_iVelocity*(1/m_dSampleRate)*(i - m_iStartIdx))/2, signalAmplify[i]);
                     }
 
-                    graphPane.XAxis.Scale.Min = 0.0 - (m_iVelocity*(1.0 / m_dSampleRate) * (double) (m_iStartIdx))/2;
+                    graphPane.XAxis.Scale.Min = 0.0 - (m_iVelocity*(1.0 / m_dSampleRate) * m_iStartIdx)/2;
                     graphPane.XAxis.Scale.Max = m_iTdEnd * 1.5;
 
                     graphPane.XAxis.Title.Text = "Длина, м";
@@ -97,7 +97,7 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
                                 nPoints = signal2calcul.Length;
                                 for (int i = 0; i < nPoints; i++)
                                 {
-                                    sizeList2.Add((m_iVelocity*(1/m_dSampleRate)*(double) ((i - m_iStartIdx)))/2, signal2calcul[i]);
+                                    sizeList2.Add((m_iVelocity*(1/m_dSampleRate)*(i - m_iStartIdx))/2, signal2calcul[i]);
                                 }
 
                                 int nYAxisIndex2 = graphPane.AddYAxis("Канал 2");
@@ -233,7 +233,7 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
             PointPairList list = new PointPairList();
             for (int i = 0; i < nPoints; i++)
             {
-                list.Add((m_iVelocity * (1 / m_dSampleRate) * (double)(i - nStartIdx)) / 2, signal[i]);
+                list.Add((m_iVelocity * (1 / m_dSampleRate) * (i - nStartIdx)) / 2, signal[i]);
             }
 
             gpReport.AddCurve("", list, Color.Red,
