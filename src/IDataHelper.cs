@@ -6,5 +6,5 @@ public interface IDataHelper
     System.Collections.IEnumerator getChannel1Data();
     System.Collections.IEnumerator getChannel2Data();
     double getSampleRate();
-    ModeWorkHandler getModeFormDirector();
+    ModeWorkHandler getModeWorkHandler();
 }

@@ -27,7 +27,7 @@ namespace Spectr3NotebookTape
             iTextSharp.text.Rectangle pageSize = PageSize.A4;
             Document document = new Document(pageSize, LEFT_MARGIN, RIGHT_MARGIN, 30, 30);
             
-            PdfWriter Writer = PdfWriter.GetInstance(document,
+            PdfWriter writer = PdfWriter.GetInstance(document,
                           new FileStream(strFileName, FileMode.Create));
             document.Open();
 
@@ -37,7 +37,7 @@ namespace Spectr3NotebookTape
             document.AddCreator("Приложение Спектр 3");
             document.AddTitle("PDF отчет");
 
-            PdfContentByte cb = Writer.DirectContent;
+            PdfContentByte cb = writer.DirectContent;
 
             cb.MoveTo(LEFT_MARGIN, 30);
             cb.LineTo(LEFT_MARGIN, pageSize.Height - 30);

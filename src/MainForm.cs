@@ -74,7 +74,7 @@ namespace Spectr3NotebookTape
     private TextBox[] m_artbObjectNames = new TextBox[5];
     // массив полей ввода, содержащих номера свай
     private NumericUpDown[] m_arnumPileNums = new NumericUpDown[5];
-    // массив надписей, содержащих значения длин свай
+    // массив надписей, содержащих номера ударов
     private Label[] m_arlbHitNums = new Label[5];
     // массив полей ввода, содержащих значения скоростей по объектам
     private NumericUpDown[] m_arnumVelocities = new NumericUpDown[5];

@@ -24,33 +24,31 @@ public class Utils
   */
   public static double[] calculateAmplifierSignal(double[] ardSignal, bool bExpKoef, bool bFiltrLowpass, bool bFiltrHipass, bool bIntegrator, double dSampleRate, int iVelocity, int iTrackBar, int iTdEnd)
   {
-    MathemAnalyzer analizer = null;
-    
-    analizer = new MathemAnalyzer(ardSignal, dSampleRate, iVelocity);
+    MathemAnalyzer analyzer = new MathemAnalyzer(ardSignal, dSampleRate, iVelocity);
 
-    double dExtcs = 0;
+    double dMa = 0;
 
     if (bExpKoef)
-      dExtcs = iTrackBar * 0.001;
+      dMa = iTrackBar * 0.001;
 
-    analizer.multiplyExpMa(MathUtils.lengthToCount(0, iVelocity, dSampleRate), MathUtils.lengthToCount(iTdEnd, iVelocity, dSampleRate), dExtcs);
+    analyzer.multiplyExpMa(MathUtils.lengthToCount(0, iVelocity, dSampleRate), MathUtils.lengthToCount(iTdEnd, iVelocity, dSampleRate), dMa);
 
     if (bFiltrLowpass)
-      analizer.applyLowpassFilter(true);
+      analyzer.applyLowpassFilter(true);
 
     if (bFiltrHipass)
-      analizer.applyHipassFilter(true);
+      analyzer.applyHipassFilter(true);
 
     IEnumerator enumData;
 
     if (bIntegrator)
     {
-      analizer.integrate();
-      enumData = analizer.enumerateCalculated();
+      analyzer.integrate();
+      enumData = analyzer.enumerateCalculated();
     }
     else
     {
-      enumData = analizer.enumerateFiltered();
+      enumData = analyzer.enumerateFiltered();
     }
     ArrayList alCalculated = new ArrayList();
     enumData.Reset();

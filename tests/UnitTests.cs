@@ -13,7 +13,7 @@ namespace Spectr3NotebookTape.Tests
     /// <summary>
     /// Правила и ветви ошибок, на которых стоят работы программы.
     /// </summary>
-    public class RuleTests
+    public class UnitTests
     {
         private static double amplitude(double[] ardSignal)
         {

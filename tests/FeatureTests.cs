@@ -13,7 +13,7 @@ namespace Spectr3NotebookTape.Tests
     /// <summary>
     /// Одна проверка на каждую работу программы, через MainForm, как ее собирает программа.
     /// </summary>
-    public class JobTests
+    public class FeatureTests
     {
         private static double[] ys(CurveItem curve)
         {
