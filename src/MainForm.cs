@@ -733,7 +733,7 @@ namespace Spectr3NotebookTape
       if (m_rbtAuto.Checked)
       {
         // Определяем avgVelocity, corrStart, corrStop
-        if (m_rbtFlank.Checked == true)
+        if ((m_rbtFlank.Checked == true) && (m_ardSignal2 != null))
         {
           double[] ardResultSignal = calculateFlankResultSignal(m_ardSignal, m_ardSignal2);
           m_mathAnalyzer = new MathemAnalyzer(ardResultSignal, m_dFreq, m_iVelocity);

@@ -232,6 +232,12 @@ namespace Spectr3NotebookTape.Tests
 
                 t.Get<RadioButton>("m_rbtNoUse").Checked = true;
                 Assert.Single(t.Pane.CurveList);
+
+                // Фланговый и файл без второго канала: авторежим, как у прочих типов датчика
+                t.Get<RadioButton>("m_rbtFlank").Checked = true;
+                t.Call("openFile", t.WriteTxt("pile.txt", TestForm.Pile(10, 3000)));
+                t.Get<RadioButton>("m_rbtAuto").Checked = true;
+                Assert.Equal(10, parseLength(t.Pane.CurveList[0].Label.Text), 0);
             }
         }
 
