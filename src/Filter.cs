@@ -181,7 +181,7 @@ public class Filter
             {
                 str = stream.ReadLine();
                 TFilterSectionAB coef;
-                if ((coef = parseCoef(str)) == null)
+                if (str == null || (coef = parseCoef(str)) == null)
                     return false;
                 vCoefs.Add(coef);
             }
@@ -203,6 +203,8 @@ public class Filter
             {
                 str = stream.ReadLine();
                 result = false;
+                if (str == null)
+                    return false;
                 try
                 {
                     vCoefs[i].gain = StringUtils.stringToFloat(str);

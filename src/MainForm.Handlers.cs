@@ -157,6 +157,7 @@ namespace Spectr3NotebookTape
             catch (SerialDriverException err)
             {
                 DebugLogger.log(err.StackTrace);
+                this.Invoke(new voidMethod(() => { fireConnectError(err.Message); }));
                 if (err.isInitDriverException())
                 {
                     Thread.Sleep(500);
@@ -587,9 +588,9 @@ namespace Spectr3NotebookTape
         /// </summary>
         private void setGraphFontSize(GraphPane pane, int iSize)
         {
-            pane.Title.FontSpec.Size = 10;
-            pane.XAxis.Title.FontSpec.Size = 10;
-            pane.YAxis.Title.FontSpec.Size = 10;
+            pane.Title.FontSpec.Size = iSize;
+            pane.XAxis.Title.FontSpec.Size = iSize;
+            pane.YAxis.Title.FontSpec.Size = iSize;
         }
 
         /// <summary>
@@ -958,12 +959,12 @@ namespace Spectr3NotebookTape
 				try
 				{
                     File.Delete(m_strFileName);
+                    fireDeleteFile();
 				}
 				catch (Exception ex)
 				{
 					MessageBox.Show(ex.Message, "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
-				fireDeleteFile();
 			}
 		}
 
@@ -982,6 +983,8 @@ namespace Spectr3NotebookTape
                 if (m_vFolderFiles.Count == 0)
                 {
                     m_lbFolder.Visible = false;
+                    fireCloseFile();
+                    paintEmptyGraph();
                 }
                 else
                 {

@@ -386,6 +386,11 @@ namespace Spectr3NotebookTape
         CultureInfo ci = new CultureInfo("en-US");
         while ((strLine = sr.ReadLine()) != null)
         {
+          if (i >= length)
+          {
+            strError = "Неверный размер файла!";
+            return false;
+          }
           // На случай "мусора" в файле
           try
           {
@@ -401,11 +406,6 @@ namespace Spectr3NotebookTape
           catch (Exception)
           {
             strError = "Неверный формат данных!";
-            return false;
-          }
-          if (i >= length)
-          {
-            strError = "Неверный размер файла!";
             return false;
           }
           i++;
@@ -894,9 +894,9 @@ namespace Spectr3NotebookTape
         // Sample Rate
         fileStream.Write(BitConverter.GetBytes((int)m_dFreq), 0, 4);
         // Byte Rate
-        fileStream.Write(BitConverter.GetBytes(2 * (int)m_dFreq), 0, 4);
+        fileStream.Write(BitConverter.GetBytes(2 * iNumOfChannels * (int)m_dFreq), 0, 4);
         // Block Align
-        fileStream.Write(BitConverter.GetBytes((short)2), 0, 2);
+        fileStream.Write(BitConverter.GetBytes((short)(2 * iNumOfChannels)), 0, 2);
         // 16 bit
         fileStream.Write(BitConverter.GetBytes((short)16), 0, 2);
 

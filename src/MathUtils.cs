@@ -91,6 +91,7 @@ public class MathUtils
             if (ardData[i] > dMax)
             {
                 dMax = ardData[i];
+                iMaxIdx = i;
             }
             else
             {
@@ -110,6 +111,7 @@ public class MathUtils
             if (ardData[i] < dMin)
             {
                 dMin = ardData[i];
+                iMinIdx = i;
             }
             else
             {

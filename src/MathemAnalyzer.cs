@@ -1006,7 +1006,7 @@ public class MathemAnalyzer
             double[] ardTestCorr2 = new double[2048];
             for (int i = 0; i < m_ardSourceArray.Length - ardPortrait.Length; i++)
             {
-                ardTestCorr2[i] = pseudoCorrelation(m_ardCalcArray, ardPortrait, i);
+                ardTestCorr2[i] = pseudoCorrelation(m_ardFiltered, ardPortrait, i);
             }
 
 

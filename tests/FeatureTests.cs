@@ -204,6 +204,7 @@ namespace Spectr3NotebookTape.Tests
                 master = t.Get<ZedGraphControl>("m_zedSignal1").MasterPane;
                 Assert.Equal(3, master.PaneList.Count);
                 Assert.All(master.PaneList, p => Assert.Equal(10, parseLength(p.CurveList[0].Label.Text), 0));
+                Assert.All(master.PaneList, p => Assert.Equal(20, ((GraphPane)p).YAxis.Scale.FontSpec.Size));
             }
         }
 
@@ -258,6 +259,8 @@ namespace Spectr3NotebookTape.Tests
                 t.Get<RadioButton>("m_rbtFlank").Checked = true;
                 strCaption = TestForm.AnswerModal(() => t.Call("m_miReport_Click", null, EventArgs.Empty), DialogResult.OK);
                 Assert.Equal("Application Error", strCaption);
+                // Файл отчета после ошибки не остается открытым
+                File.Open(strReport, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
             }
         }
         /// <summary>
@@ -463,6 +466,23 @@ namespace Spectr3NotebookTape.Tests
                 Assert.Null(t.Get<string>("m_strFileName"));
                 Assert.Empty(t.Pane.CurveList);
                 Assert.False(t.Get<ToolStripMenuItem>("m_miDeleteFile").Enabled);
+
+                // Удален последний файл папки: список скрыт, файл закрыт
+                TestForm.AnswerModal(() => t.Call("m_miOpenFolder_Click", null, EventArgs.Empty), DialogResult.OK);
+                Assert.Equal(Path.Combine(strFolder, "a.txt"), t.Get<string>("m_strFileName"));
+                TestForm.AnswerModal(() => t.Call("m_miDeleteFile_Click", null, EventArgs.Empty), DialogResult.Yes);
+                Assert.False(lbFolder.Visible);
+                Assert.Null(t.Get<string>("m_strFileName"));
+                Assert.Empty(t.Pane.CurveList);
+
+                // Удаление не прошло (на месте файла папка): файл остается открытым и в истории
+                string strTxt = t.WriteTxt("kept.txt", TestForm.Pile(10, 3000));
+                t.Call("openFile", strTxt);
+                File.Delete(strTxt);
+                Directory.CreateDirectory(strTxt);
+                TestForm.AnswerModal(() => t.Call("m_miDeleteFile_Click", null, EventArgs.Empty), DialogResult.Yes, DialogResult.OK);
+                Assert.Equal(strTxt, t.Get<string>("m_strFileName"));
+                Assert.Equal(strTxt, t.Get<ToolStripMenuItem>("m_miLastFiles").DropDownItems[0].Text);
             }
         }
 

@@ -104,23 +104,29 @@ namespace Spectr3NotebookTape.Tests
         }
 
         /// <summary>
-        /// Выполняет действие, которое открывает модальное окно (MessageBox, диалог), и
-        /// закрывает это окно с заданным ответом. Возвращает заголовок окна или null.
+        /// Выполняет действие, которое открывает модальные окна (MessageBox, диалог), и
+        /// закрывает их по очереди с заданными ответами. Возвращает заголовок первого окна или null.
         /// </summary>
-        public static string AnswerModal(Action action, DialogResult answer)
+        public static string AnswerModal(Action action, params DialogResult[] answers)
         {
             string strCaption = null;
+            int iAnswered = 0;
+            Form answered = null;
             Timer timer = new Timer();
             timer.Interval = 100;
             timer.Tick += delegate
             {
                 foreach (Form form in Application.OpenForms)
                 {
-                    if (form.Modal)
+                    if (form.Modal && form != answered)
                     {
-                        timer.Stop();
-                        strCaption = form.Text;
-                        form.DialogResult = answer;
+                        answered = form;
+                        strCaption = strCaption ?? form.Text;
+                        form.DialogResult = answers[iAnswered++];
+                        if (iAnswered == answers.Length)
+                        {
+                            timer.Stop();
+                        }
                         return;
                     }
                 }

@@ -47,7 +47,8 @@ namespace Spectr3NotebookTape.Tests
             try
             {
                 foreach (string strText in new string[] { "% Number of Sections  : 1\nSOS matrix:\n1 2 1 1 x 0.5\nScale Values:\n0.1\n",
-                    "% Number of Sections  : два\n", "% Number of Sections  : 1\nSOS matrix:\n1 2 1 1 -1.5 0.6\n" })
+                    "% Number of Sections  : два\n", "% Number of Sections  : 1\nSOS matrix:\n1 2 1 1 -1.5 0.6\n",
+                    "% Number of Sections  : 2\nSOS matrix:\n1 2 1 1 -1.5 0.6\n", "% Number of Sections  : 1\nSOS matrix:\n1 2 1 1 -1.5 0.6\nScale Values:\n" })
                 {
                     File.WriteAllText(strBroken, strText);
                     Assert.Throws<InvalidDataException>(() => new Filter(strBroken));
@@ -84,6 +85,12 @@ namespace Spectr3NotebookTape.Tests
                 t.Get<CheckBox>("m_chbInvertSignal").Checked = true;
                 Assert.True((bool)t.Call("readWavFile", args));
                 Assert.Equal(ard1.Select(v => -v), (double[])args[1]);
+
+                // Заголовок двухканального файла: байт в секунду и байт на отсчет на два канала
+                t.Call("saveWavFile", strWav, ard1, ard1, 2048, 2, 46875.0, null);
+                byte[] header = File.ReadAllBytes(strWav);
+                Assert.Equal(46875 * 4, BitConverter.ToInt32(header, 28));
+                Assert.Equal(4, BitConverter.ToInt16(header, 32));
             }
         }
 
@@ -129,9 +136,21 @@ namespace Spectr3NotebookTape.Tests
                 Assert.True((bool)t.Call("readTxtFile", args));
                 Assert.Equal(new double[] { 1.5, -2, 0 }, ((double[])args[1]).Take(3));
 
+                args[0] = t.Write("long.txt", string.Join("\n", Enumerable.Repeat("1", 2049)));
+                Assert.False((bool)t.Call("readTxtFile", args));
+                Assert.Equal("Неверный размер файла!", args[3]);
+
                 args[0] = Path.Combine(t.Dir, "missing.txt");
                 Assert.False((bool)t.Call("readTxtFile", args));
             }
+        }
+
+        [Fact]
+        public void FirstExtremumRunsToTheEndOfARisingOrFallingSignal()
+        {
+            Assert.Equal(1, MathUtils.findFirstMax(new double[] { 0, 2, 1 }, 0));
+            Assert.Equal(2, MathUtils.findFirstMax(new double[] { 0, 1, 2 }, 0));
+            Assert.Equal(2, MathUtils.findFirstMin(new double[] { 0, -1, -2 }, 0));
         }
 
         [Fact]

@@ -60,9 +60,9 @@ namespace Spectr3NotebookTape.GraphPainters
         }
         #region private method
         protected void setGraphFontSize(GraphPane pane, int iSize) {
-            pane.Title.FontSpec.Size = 10;
-            pane.XAxis.Title.FontSpec.Size = 10;
-            pane.YAxis.Title.FontSpec.Size = 10;
+            pane.Title.FontSpec.Size = iSize;
+            pane.XAxis.Title.FontSpec.Size = iSize;
+            pane.YAxis.Title.FontSpec.Size = iSize;
         }
 
         protected int findStartIdx(double[] ardSignal, bool bIntegrator)

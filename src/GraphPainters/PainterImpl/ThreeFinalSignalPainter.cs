@@ -164,7 +164,6 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
                     gpn.XAxis.Title.Text = "Длина, м";
 
                     gpn.XAxis.Scale.FontSpec.Size = 20;
-                    gpn.YAxis.Scale.FontSpec.Size = 20;
                                                                     
                     gpn.Title.Text = "Сигнал";
 
@@ -172,6 +171,7 @@ namespace Spectr3NotebookTape.GraphPainters.PainterImpl
 
                     int iYCurveNum = gpn.AddYAxis("Сигнал " + iSignalIdx);
                     gpn.YAxis.Title.FontSpec.Size = 20;
+                    gpn.YAxis.Scale.FontSpec.Size = 20;
 
 
                     string strMarksMessage = bLengthResolved ? "L = " + dLength.ToString("f02") + "м" : "Не удалось вычислить длину!";
